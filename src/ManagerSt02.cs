@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Common;
 
 /// <summary>
 /// Drives chapter 2: scripted dialogue, the three-colour keypad, the colour pen hand-over and the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Common;
 
 /// <summary>
 /// Drives chapter 3: three cookies are placed into matching slots, then the plaster is handed to a
