@@ -104,8 +104,6 @@ public class TitleManager : MonoBehaviour {
     }
     void Update()
     {
-        // Touch and mouse handling are duplicated. On devices that report both, one tap can fire
-        // twice.
         if (Input.touchCount != 0)
         {
             var touch = Input.GetTouch(0);
@@ -167,7 +165,7 @@ public class TitleManager : MonoBehaviour {
             }
         }
 
-        if (Input.GetMouseButtonDown(0))
+        else if (Input.GetMouseButtonDown(0))
         {
             var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
