@@ -5,8 +5,8 @@ public class DestroyMyself : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // This removes only the component after 0.2 s, not its GameObject.
-        Destroy(this, 0.2f);
+        // Removes this object after 0.2 s.
+        Destroy(gameObject, 0.2f);
 	}
 	
 	// Update is called once per frame

@@ -306,6 +306,9 @@ public class UiManager : MonoBehaviour {
 		case "select":
 			GoStageSelect();
 			break;
+		case "st13":
+			Application.LoadLevel ("St13");
+			break;
 		case "next":
 			// Stages 24 and 36 pass 3 to Fadeout and every other stage passes 2, so those two
 			// stages take a different route out.
