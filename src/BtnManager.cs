@@ -266,9 +266,7 @@ public class BtnManager : MonoBehaviour {
 						if (hit.transform.name == "BtnRight") {
 							RightMove ();
 						}
-						// The same name as the check above, so one tap on BtnRight runs both
-						// RightMove and CenterMove.
-						if (hit.transform.name == "BtnRight") {
+						if (hit.transform.name == "BtnIn") {
 							CenterMove ();
 						}
 						if (hit.transform.name == "btn_house_in") {
@@ -399,7 +397,7 @@ public class BtnManager : MonoBehaviour {
 				if (hit.transform.name == "BtnRight") {
 					RightMove ();
 				}
-				if (hit.transform.name == "BtnRight") {
+				if (hit.transform.name == "BtnIn") {
 					CenterMove ();
 				}
 				if (hit.transform.name == "btn_house_in") {
