@@ -45,12 +45,9 @@ public class MenuScenesTests
 		Assert.Equal("st01", Application.loadedLevelName);
 	}
 
-	[Fact]
-	public void StageSelectLightsClearedStagesAndLoadsTheChosenOne()
+	/// <summary>The stage select as its scene file holds it, every stage button dimmed and off.</summary>
+	public static StageSelect StageSelectScene()
 	{
-		Engine.FreshInstall();
-		PlayerPrefs.SetInt("StageNo1", 1);
-		PlayerPrefs.SetInt("StageNo2", 2);
 		Player.NewScene("StageSelect");
 		Object("Ad").AddComponent<AdManager>();
 		Object("UiManager").AddComponent<UiManager>();
@@ -69,6 +66,16 @@ public class MenuScenesTests
 		select.Fade_SS.color = new Color(0f, 0f, 0f, 0f);
 		Player.Build();
 		Player.Frame();
+		return select;
+	}
+
+	[Fact]
+	public void StageSelectLightsClearedStagesAndLoadsTheChosenOne()
+	{
+		Engine.FreshInstall();
+		PlayerPrefs.SetInt("StageNo1", 1);
+		PlayerPrefs.SetInt("StageNo2", 2);
+		var select = StageSelectScene();
 
 		Assert.Equal("select_clear", select.StageActive[0].spriteName);
 		Assert.Equal("select_clear", select.StageActive[1].spriteName);
@@ -88,8 +95,7 @@ public class MenuScenesTests
 		Player.Run(0.2f);
 		Assert.Equal("St03", Application.loadedLevelName);
 
-		Player.NewScene("StageSelect");
-		select = Object("StageSelect").AddComponent<StageSelect>();
+		select = StageSelectScene();
 		select.GoHome();
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
