@@ -215,8 +215,6 @@ public class ManagerSt02 : MonoBehaviour {
 
 	// 強制戻る時
 	public void BackBtnAction(){
-        // Makuhiki_flg is set only once the fade has finished, so closing the text again during
-        // the six-second fade starts a second coroutine.
         if (SerifuCnt == 12 && !Makuhiki_flg) {
             StartCoroutine("Makuhiki");
         }
@@ -318,6 +316,7 @@ public class ManagerSt02 : MonoBehaviour {
 	/// the stairs.
 	/// </summary>
 	IEnumerator Makuhiki(){
+		Makuhiki_flg = true;
         BM.UpScreen("St02_Fade");
         AudioController.Stop("0sys_move_item");
         Toolbar.SetActive(false);
@@ -330,7 +329,6 @@ public class ManagerSt02 : MonoBehaviour {
         Toolbar.SetActive(true);
         MyException.SetActive(btn_Stairs, true);
         BM.BackBtnOnMouseDown("St02_Fade");
-		Makuhiki_flg = true;
 	}
 
 	// 透明にしていく

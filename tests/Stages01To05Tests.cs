@@ -32,4 +32,177 @@ public class Stages01To05Tests
 		sprite.renderer.enabled = false;
 		return sprite;
 	}
+
+	static StageScene Stage1()
+	{
+		var s = new StageScene(1, "TextUp");
+		var steps = Enumerable.Range(1, 3).Select(i => s["Forest01_Obj0" + i]).ToArray();
+		steps[0].SetActive(false);
+		s.Set("UiBtn", s.Arrows);
+		s.Set("Forest01_Obj", steps);
+		s.Set("Forest01_Obj04", s.Object("Forest01_Obj04", s["Bg01"]));
+		foreach (var name in new[] { "St01_btnLeft", "St01_btnRight", "St01_LeafUp" }) s.Object(name);
+		return s.Start();
+	}
+
+	[Fact]
+	public void Stage1ForestPathToTheClear()
+	{
+		var s = Stage1();
+		Assert.Equal(s.Row(0), s.Label);
+		s.TapBtn(6);
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.False(s.BtnTap.activeSelf);
+		s.Close();
+		foreach (var step in new[] { "Left", "Right", "Right", "Left" }) s.Tap("St01_btn" + step);
+		Assert.Equal(StageScene.Centre, s["Bg02"].transform.localPosition);
+		Player.Run(1.1f);
+		Assert.Equal(s.Row(9), s.Label);
+		s.TapBtn();
+		Assert.False(s.CM.Granny_sprt.gameObject.activeSelf);
+		s.TapBtn();
+		Assert.True(s.CM.Granny_sprt.gameObject.activeSelf);
+		s.TapBtn(2);
+		Assert.Equal(s.Row(13), s.Label);
+		Assert.False(s.Cleared);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage1WrongTurnsResetThePath()
+	{
+		var s = Stage1();
+		var steps = s.Get<GameObject[]>("Forest01_Obj");
+		var start = s["Forest01_Obj04"];
+		s.Tap("St01_btnRight");
+		Assert.True(s.Get<bool>("moveFirst_flg"));
+		Assert.True(steps[0].activeSelf);
+		Assert.False(start.activeSelf);
+		s.Tap("St01_btnLeft");
+		Assert.True(start.activeSelf);
+		Assert.False(steps.Any(o => o.activeSelf));
+		s.Tap("St01_btnLeft");
+		Assert.Equal(1, s.Get<int>("move_cnt"));
+		s.Tap("St01_btnLeft");
+		Assert.Equal(0, s.Get<int>("move_cnt"));
+		Assert.True(start.activeSelf);
+		s.Tap("St01_LeafUp");
+		Assert.Equal(s.Row(8), s.Label);
+	}
+
+	static StageScene Stage2()
+	{
+		var s = new StageScene(2, "TextUp", "St02_Fade", "ChildRoom02_Shelf", "St02_Tenkey", "TanaWhite01Up", "st02_tenkey_colorpen", "st02_sketchbook");
+		s.Set("Hansel", s["Hansel"].GetComponent<UISprite>());
+		s.Set("Gretel", s["GretelAnother"].GetComponent<UISprite>());
+		s.Set("Granny", s["Granny"].GetComponent<UISprite>());
+		s.Set("St02_Chara", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("St02_Chara0" + i)).ToArray());
+		s.Set("St02_CharaFace", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("St02_CharaFace0" + i)).ToArray());
+		var stairs = s["btn_stair"].AddComponent<tk2dSprite>();
+		MyException.SetActive(stairs, false);
+		s.Set("btn_Stairs", stairs);
+		s.Set("TextCharaLeft", s["TextCharaLeft"]);
+		s.Set("TextCharaRight", s["TextCharaRight"]);
+		s.Set("TanaWhite01Up", s["TanaWhite01Up"]);
+		s["TanaWhite01Up"].collider.enabled = false;
+		s.Set("St02_Tenkey", s["St02_Tenkey"]);
+		s.Set("Input_sprt", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St02_Tenkey"])).ToArray());
+		s.Set("Input_Dummy", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("InputDummy0" + i, s["St02_Tenkey"])).ToArray());
+		s.Set("Btn_Ok_sprt", s.Sprite<tk2dSprite>("btn_ok", s["St02_Tenkey"]));
+		s.Set("Toolbar", s["BottomToolbar"]);
+		var fade = s["St02_Fade"].AddComponent<tk2dSprite>();
+		fade.color = new Color(0f, 0f, 0f, 0f);
+		s.Set("St02_Fade", fade);
+		s.Set("St02_Sketch", s.Sprite<tk2dSprite>("St02_Sketch"));
+		s.Item(1, "st02_sketchbook").collider.enabled = false;
+		s.Item(2, "st02_tenkey_colorpen", s["TanaWhite01Up"]);
+		foreach (var who in new[] { "Lotte", "Peta", "Granny", "Lil" }) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	/// <summary>The opening dialogue, then closing it: the curtain fade starts.</summary>
+	static void Stage2Opening(StageScene s)
+	{
+		Assert.Equal(s.Row(0), s.Label);
+		s.TapBtn(2);
+		Assert.True(s.CM.Granny_sprt.gameObject.activeSelf);
+		s.TapBtn(9);
+		Assert.Equal(s.Row(11), s.Label);
+		Assert.True(s.UpscreenCloseBtn.activeSelf);
+		s.Close();
+	}
+
+	[Fact]
+	public void Stage2KeypadPenAndLilToTheClear()
+	{
+		var s = Stage2();
+		Stage2Opening(s);
+		Player.Run(6.1f);
+		Assert.True(s["btn_stair"].collider.enabled);
+		Assert.True(s["BottomToolbar"].activeSelf);
+		s.Tap("ChildRoom02_Shelf");
+		s.Tap("St02_Tenkey");
+		Assert.Equal(s.Row(17), s.Label);
+		foreach (var key in new[] { "Input02", "Input03", "Input03" }) s.Tap(key);
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(18), s.Label);
+		Assert.True(s["TanaWhite01Up"].collider.enabled);
+		s.Tap("Item2");
+		Assert.Equal("st02_tenkey_colorpen", s.Inventory[0]);
+		s.Close();
+		Assert.Equal(s.Row(21), s.Label);
+		s.Close();
+		s.Slot(1);
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(20), s.Label);
+		Assert.True(s.CM.Lil_sprt.gameObject.activeSelf);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage2WrongCodesCharactersAndTheCurtain()
+	{
+		var s = Stage2();
+		Stage2Opening(s);
+		// Closing again during the curtain does not start it over.
+		var fade = s["St02_Fade"].GetComponent<tk2dSprite>();
+		Player.Run(1f);
+		Assert.InRange(fade.color.a, 0.4f, 0.6f);
+		s.Close();
+		Player.Run(0.1f);
+		Assert.True(fade.color.a > 0.5f);
+		Player.Run(5f);
+
+		s.Tap("ChildRoom02_Shelf");
+		s.Tap("St02_Tenkey");
+		var keys = s.Get<tk2dSprite[]>("Input_sprt");
+		foreach (var key in new[] { "Input01", "Input01", "Input01" }) s.Tap(key);
+		Assert.Equal("st02_tenkey_pink", keys[0].GetCurrentSpriteDef().name);
+		s.Tap("Input02");
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(19), s.Label);
+		Assert.True(s["St02_Tenkey"].collider.enabled);
+		s.Close();
+		Assert.Equal(s.Row(21), s.Label);
+		Assert.Equal(0f, s["ChildRoom02_Shelf"].transform.position.y);
+		s.Close();
+
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(16), s.Label);
+		s.Close();
+		Assert.False(s.Cleared);
+		foreach (var (who, row) in new[] { ("Lotte", 13), ("Peta", 14), ("Granny", 15) })
+		{
+			s.Tap(who + "_Stage");
+			Assert.Equal(s.Row(row), s.Label);
+			Assert.True(s[who].activeSelf);
+			s.Close();
+		}
+		s.Tap("St02_Sketch");
+		Assert.False(s["St02_Sketch"].renderer.enabled);
+		Assert.Equal("st02_sketchbook", s.Inventory[0]);
+		Assert.Equal(s.CM.ItemText.Data[0].Text, s.Label);
+	}
 }
