@@ -178,7 +178,7 @@ public class ManagerSt03 : MonoBehaviour {
 		} else if (GimmicName == "Peta_Stage") {
 			// Either raised or in-use state counts as holding the plaster.
 			if (Bansouko_upflg == true || Bansouko_useflg == true) {
-				IM.UseItemViewDisable("st03_bansouk");
+				IM.UseItemViewDisable("st03_bansouko");
 				Bansouko_upflg = false;
 				Bansouko_useflg = false;
 				BM.TextUp ("TextUp");

@@ -205,4 +205,87 @@ public class Stages01To05Tests
 		Assert.Equal("st02_sketchbook", s.Inventory[0]);
 		Assert.Equal(s.CM.ItemText.Data[0].Text, s.Label);
 	}
+
+	[Fact]
+	public void Stage3CookiesAndThePlasterToTheClear()
+	{
+		var s = Stage3();
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("ChildRoom02_Shelf");
+		s.Tap("TanaWhite02Up");
+		s.Tap("St03_GingerUp");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Tap("Item2");
+		Assert.Equal(s.Row(10), s.Label);
+		Assert.False(s["St03_GingerUp"].activeSelf);
+		s.Close();
+		s.Tap("ChildRoom01_Shelf");
+		s.Tap("TanaBlack03Up");
+		s.Tap("Item3");
+		s.Close();
+		Assert.Equal(new[] { "st03_pretzelscookie", "st03_gingercookie_face", "st03_checkcookie", null }, s.Inventory);
+		s.Tap("St03_Input");
+		Assert.Equal(s.Row(9), s.Label);
+		for (int k = 1; k <= 3; k++)
+		{
+			s.Slot(k);
+			s.Tap("Input0" + k);
+			Assert.True(s.Get<tk2dSprite[]>("InputCookie")[k - 1].renderer.enabled);
+		}
+		Assert.Equal(new string[4], s.Inventory);
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.True(s["St03_Tana"].collider.enabled);
+		s.Tap("Item4");
+		s.Close();
+		s.Slot(1);
+		s.Tap("Peta_Stage");
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.Equal(new string[4], s.Inventory);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage3SlotsTakeOnlyTheirCookie()
+	{
+		var s = Stage3();
+		s.Tap("ChildRoom02_Shelf");
+		s.Tap("TanaWhite02Up");
+		s.Tap("St03_GingerUp");
+		s.Close();
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.Equal(0f, s["ChildRoom02_Shelf"].transform.position.y);
+		s.Close();
+
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Close();
+		s.Tap("St03_Input");
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(7), s.Label);
+		s.Slot(2);
+		s.Tap("Input01");
+		Assert.False(s.Get<tk2dSprite[]>("InputCookie")[0].renderer.enabled);
+		Assert.Equal("st03_gingercookie_face", s.Inventory[1]);
+		s.Slot(1);
+		s.Tap("Input01");
+		Assert.True(s.Get<tk2dSprite[]>("InputCookie")[0].renderer.enabled);
+		Assert.False(s.Get<tk2dSprite[]>("Input")[0].collider.enabled);
+		s.Close();
+
+		s.Tap("Peta_Stage");
+		Assert.Equal(s.Row(1), s.Label);
+		s.Close();
+		foreach (var (who, row) in new[] { ("Lotte", 0), ("Granny", 2), ("Lil", 3) })
+		{
+			s.Tap(who + "_Stage");
+			Assert.Equal(s.Row(row), s.Label);
+			Assert.True(s[who].activeSelf);
+			s.Close();
+		}
+		Assert.False(s.Cleared);
+	}
 }
