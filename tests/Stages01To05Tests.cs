@@ -288,4 +288,99 @@ public class Stages01To05Tests
 		}
 		Assert.False(s.Cleared);
 	}
+
+	static StageScene Stage4()
+	{
+		var s = new StageScene(4, "TextUp", "BookShelfUp", "st04_CakeUp", "st04_cake_candle", "st04_match", "st04_cake");
+		var up = s["st04_CakeUp"];
+		s.Set("Kitchen02_TanaDoor02", s["Kitchen02_TanaDoor02"].GetComponent<tk2dSprite>());
+		s.Set("St04_Cake", s.Sprite<tk2dSprite>("Cake", up));
+		s.Set("St04_CakeUp", up.AddComponent<tk2dSprite>());
+		s.Set("St04_CakeCandle", s.Sprite<tk2dSprite>("CakeCandle", up, false));
+		var candles = Enumerable.Range(1, 4).Select(i => Hidden(s, "Candle0" + i, up)).ToArray();
+		foreach (var candle in candles) candle.collider.enabled = false;
+		s.Set("Candle", candles);
+		s.Set("CandleFire", Enumerable.Range(1, 4).Select(i => Hidden(s, "CandleFire0" + i, up)).ToArray());
+		var item1 = s.Item(1, "st04_cake_candle");
+		item1.collider.enabled = false;
+		s.Set("Item1", item1.GetComponent<tk2dSprite>());
+		s.Item(2, "st04_match", s["BookShelfUp"]);
+		s.Set("Item3", s.Item(3, "st04_cake", up, false).GetComponent<tk2dSprite>());
+		foreach (var who in new[] { "Lotte", "Peta", "Granny", "Lil" }) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage4CandlesAndMatch(StageScene s)
+	{
+		s.Tap("Kitchen02_TanaDoor02");
+		Assert.False(s["Kitchen02_TanaDoor02"].collider.enabled);
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("BookShelfUp");
+		s.Tap("Item2");
+		s.Close();
+		Assert.Equal(new[] { "st04_cake_candle", "st04_match", null, null }, s.Inventory);
+	}
+
+	static void Stage4Light(StageScene s, params int[] order)
+	{
+		foreach (var candle in order) s.Tap("Candle0" + candle);
+		Player.Run(0.25f);
+	}
+
+	[Fact]
+	public void Stage4CandlesLitInOrderAndTheCakeToGranny()
+	{
+		var s = Stage4();
+		Stage4CandlesAndMatch(s);
+		s.Tap("st04_CakeUp");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Slot(1);
+		s.Tap("Cake");
+		Assert.True(s["CakeCandle"].activeSelf);
+		Assert.True(s["Candle01"].renderer.enabled);
+		s.Slot(2);
+		Stage4Light(s, 2, 4, 1, 3);
+		Assert.Equal(s.Row(7), s.Label);
+		s.Close();
+		Assert.True(s["Item3"].activeSelf);
+		s.Tap("Item3");
+		s.Close();
+		Assert.Equal("st04_cake", s.Inventory[0]);
+		s.Slot(1);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(9), s.Label);
+		Assert.Null(s.Inventory[0]);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage4WrongOrderAndGrannyBeforeTheCake()
+	{
+		var s = Stage4();
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(2), s.Label);
+		s.Close();
+		Stage4CandlesAndMatch(s);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(10), s.Label);
+		s.Close();
+
+		s.Tap("st04_CakeUp");
+		s.Tap("Cake");
+		Assert.False(s["CakeCandle"].activeSelf);
+		s.Slot(1);
+		s.Tap("Cake");
+		s.Tap("Candle01");
+		Assert.False(s["CandleFire01"].renderer.enabled);
+		s.Slot(2);
+		Stage4Light(s, 1, 2, 3, 4);
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.Equal(0, s.Get<int>("Fire_cnt"));
+		Assert.False(s.Get<tk2dSprite[]>("CandleFire").Any(f => f.renderer.enabled));
+		Assert.True(s.Get<tk2dSprite[]>("Candle").All(c => c.collider.enabled));
+		Stage4Light(s, 2, 4, 1, 3);
+		Assert.Equal(s.Row(7), s.Label);
+	}
 }
