@@ -383,4 +383,87 @@ public class Stages01To05Tests
 		Stage4Light(s, 2, 4, 1, 3);
 		Assert.Equal(s.Row(7), s.Label);
 	}
+
+	static StageScene Stage5()
+	{
+		var s = new StageScene(5, "TextUp", "St05_CandyBottle", "St05_GomBottle", "st05_candy_1", "st05_candy_2", "st05_gom", "st05_hairgom");
+		var wheels = Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St05_GomBottle"])).ToArray();
+		foreach (var wheel in wheels) wheel.SetSprite("n_0");
+		s.Set("Input_sprt", wheels);
+		s.Set("btn_ok", s.Sprite<tk2dSprite>("InputOk", s["St05_GomBottle"]));
+		s.Set("GomBottle", s["St05_GomBottle"].AddComponent<tk2dSprite>());
+		s.Item(1, "st05_candy_1", s["St05_CandyBottle"]);
+		s.Item(2, "st05_candy_2", s["st05_candy_1"]);
+		s.Object("Candy2", s["st05_candy_2"]);
+		s.Object("Gom", s["st05_gom"]);
+		s.Item(3, "st05_gom").collider.enabled = false;
+		s.Item(4, "st05_hairgom").collider.enabled = false;
+		foreach (var who in new[] { "Lotte", "Peta", "Lil" }) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage5CandyAndCode(StageScene s)
+	{
+		s.Tap("St05_CandyBottle");
+		Assert.Equal(s.Row(3), s.Label);
+		s.Tap("Item1");
+		s.Tap("Item2");
+		Assert.Equal(new[] { null, "st05_candy_2", null, null }, s.Inventory);
+		s.Close();
+		s.Tap("St05_GomBottle");
+		Assert.Equal(s.Row(4), s.Label);
+		foreach (var (wheel, turns) in new[] { (1, 5), (2, 6), (3, 9) })
+			for (int i = 0; i < turns; i++) s.Tap("Input0" + wheel);
+		s.Tap("InputOk");
+		Assert.Equal(new[] { "st05_gom", "st05_candy_2", null, null }, s.Inventory);
+		Assert.False(s["St05_GomBottle"].collider.enabled || s["InputOk"].collider.enabled || s["Input01"].collider.enabled);
+	}
+
+	[Fact]
+	public void Stage5WheelCodeRubberBandAndHairTieToTheClear()
+	{
+		var s = Stage5();
+		Stage5CandyAndCode(s);
+		s.Slot(2);
+		s.Tap("Gom");
+		Assert.Equal(new[] { "st05_hairgom", null, null, null }, s.Inventory);
+		s.Close();
+		s.Slot(1);
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.Equal(new string[4], s.Inventory);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage5WrongCodeWheelsAndTheOtherWayRound()
+	{
+		var s = Stage5();
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(0), s.Label);
+		s.Close();
+		foreach (var (who, row) in new[] { ("Peta", 1), ("Lil", 2) })
+		{
+			s.Tap(who + "_Stage");
+			Assert.Equal(s.Row(row), s.Label);
+			s.Close();
+		}
+		s.Tap("St05_GomBottle");
+		for (int i = 0; i < 10; i++) s.Tap("Input01");
+		Assert.Equal("n_0", s.Get<tk2dSprite[]>("Input_sprt")[0].GetCurrentSpriteDef().name);
+		s.Tap("InputOk");
+		Assert.Equal(s.Row(9), s.Label);
+		s.Close();
+
+		Stage5CandyAndCode(s);
+		s.Tap("Gom");
+		Assert.Equal("st05_gom", s.Inventory[0]);
+		s.Close();
+		s.Slot(2);
+		s.Slot(2);
+		s.Slot(1);
+		s.Tap("Candy2");
+		Assert.Equal(new[] { "st05_hairgom", null, null, null }, s.Inventory);
+	}
 }
