@@ -83,4 +83,114 @@ public class Stages06To10Tests
 		s.Tap("Peta_Stage");
 		Assert.Equal(s.Row(1), s.Label);
 	}
+
+	static StageScene Stage7()
+	{
+		var s = new StageScene(7, "TextUp", "BookShelfUp", "St07_Input", "st07_handkerchief", "st07_memo_1", "st07_memo_2", "st07_memo");
+		s.Set("St07_Jam", s.Sprite<tk2dSprite>("St07_Jam"));
+		var pad = s["St07_Input"].AddComponent<tk2dSprite>();
+		pad.collider.enabled = false;
+		s.Set("St07_Input", pad);
+		s.Set("Input_sprt", Enumerable.Range(1, 16).Select(i => s.Sprite<tk2dSprite>("Key_Input" + i, pad.gameObject)).ToArray());
+		var door = s["Kitchen02_TanaDoor03"].GetComponent<tk2dSprite>();
+		door.collider.enabled = false;
+		s.Set("Kitchen02_TanaDoor03", door);
+		s.Item(1, "st07_handkerchief");
+		s.Item(2, "st07_memo_1", s["BookShelfUp"]);
+		var item3 = s.Item(3, "st07_memo_2");
+		item3.collider.enabled = false;
+		s.Set("Item3", item3.GetComponent<tk2dSprite>());
+		s.Item(4, "st07_memo").collider.enabled = false;
+		s.Object("Memo01", s["st07_memo_1"]);
+		s.Object("Memo02", s["st07_memo_2"]);
+		s.Object("ChildRoom01_Pudding");
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static readonly int[] Stage7Code = { 1, 2, 3, 4, 6, 7, 8, 11 };
+
+	static void Stage7ToTheMemoHalves(StageScene s)
+	{
+		s.Tap("Item1");
+		s.Close();
+		s.Slot(1);
+		s.Tap("St07_Jam");
+		Assert.Null(s.Inventory[0]);
+		Assert.True(s["St07_Input"].collider.enabled);
+		s.Tap("St07_Input");
+		Assert.Equal(s.Row(6), s.Label);
+		foreach (var key in Stage7Code) s.Tap("Key_Input" + key);
+		Assert.Equal(s.Row(7), s.Label);
+		Assert.Equal("st07_tenkey_ss2", s["St07_Input"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		s.Close();
+		s.Tap("Kitchen02_TanaDoor03");
+		Assert.False(s["St07_Input"].renderer.enabled);
+		s.Tap("Item3");
+		s.Close();
+		s.Tap("BookShelfUp");
+		s.Tap("Item2");
+		Assert.Equal(new[] { "st07_memo_2", "st07_memo_1", null, null }, s.Inventory);
+	}
+
+	[Fact]
+	public void Stage7JamPadAndMemoHalvesToTheClear()
+	{
+		var s = Stage7();
+		Stage7ToTheMemoHalves(s);
+		s.Slot(1);
+		s.Tap("Memo01");
+		Assert.Equal(new[] { "st07_memo", null, null, null }, s.Inventory);
+		s.Close();
+		s.Slot(1);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage7JamKeysAndMemoBranches()
+	{
+		var s = Stage7();
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(2), s.Label);
+		s.Close();
+		Assert.False(s.Cleared);
+		s.Tap("St07_Jam");
+		Assert.False(s["St07_Input"].collider.enabled);
+		s.Tap("ChildRoom01_Pudding");
+		Assert.Equal(s.Row(4), s.Label);
+
+		var keys = s.Get<tk2dSprite[]>("Input_sprt");
+		s.Tap("Item1");
+		s.Close();
+		s.Slot(1);
+		s.Tap("St07_Jam");
+		s.Tap("St07_Input");
+		s.Tap("Key_Input9");
+		s.Tap("Key_Input9");
+		Assert.Equal("st07_tenkey_yellow", keys[8].GetCurrentSpriteDef().name);
+		s.Tap("Key_Input5");
+		Assert.Equal("st07_tenkey_brown", keys[4].GetCurrentSpriteDef().name);
+		foreach (var key in Stage7Code) s.Tap("Key_Input" + key);
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.False(s["Kitchen02_TanaDoor03"].collider.enabled);
+		s.Tap("Key_Input5");
+		Assert.Equal(s.Row(7), s.Label);
+		s.Close();
+
+		s.Tap("Kitchen02_TanaDoor03");
+		s.Tap("Item3");
+		s.Close();
+		s.Tap("BookShelfUp");
+		s.Tap("Item2");
+		s.Tap("Memo01");
+		Assert.Equal(new[] { "st07_memo_2", "st07_memo_1", null, null }, s.Inventory);
+		s.Close();
+		s.Slot(2);
+		s.Slot(2);
+		s.Tap("Memo02");
+		Assert.Equal(new[] { "st07_memo", null, null, null }, s.Inventory);
+	}
 }
