@@ -193,4 +193,108 @@ public class Stages06To10Tests
 		s.Tap("Memo02");
 		Assert.Equal(new[] { "st07_memo", null, null, null }, s.Inventory);
 	}
+
+	static StageScene Stage8()
+	{
+		var s = new StageScene(8, "TextUp", "KamadoUp", "st08_mince", "st08_pie", "st08_pie_mince", "st08_key", "st08_meetpie");
+		var item1 = s.Item(1, "st08_mince").GetComponent<tk2dSprite>();
+		item1.collider.enabled = false;
+		s.Set("Item1", item1);
+		s.Set("Kitchen02_TanaDoor01", s["Kitchen02_TanaDoor01"].GetComponent<tk2dSprite>());
+		s.Item(2, "st08_pie");
+		s.Item(3, "st08_pie_mince").collider.enabled = false;
+		s.Object("Pie", s["st08_pie"]);
+		s.Object("Mince", s["st08_mince"]);
+		s.Set("ChildRoom02_Cushion01", s.Sprite<tk2dSprite>("ChildRoom02_Cushion01"));
+		s.Set("ChildRoom02_Cushion02", s.Sprite<tk2dSprite>("ChildRoom02_Cushion02"));
+		s.Set("ChildRoom02_Pudding", s.Sprite<tk2dSprite>("ChildRoom02_Pudding"));
+		s.Set("St08_Pudding", Stages01To05Tests.Hidden(s, "St08_Pudding", null));
+		s.Set("Item5", s.Item(5, "st08_key", null, false));
+		s.Set("St08_KeyHole", s.Sprite<tk2dSprite>("St08_KeyHole"));
+		var oven = s["KamadoUp"];
+		oven.collider.enabled = false;
+		s.Set("KamadoUp", oven);
+		s.Set("St08_PieDummy", Stages01To05Tests.Hidden(s, "St08_PieDummy", oven));
+		s.Set("Item4", s.Item(4, "st08_meetpie", oven, false).GetComponent<tk2dSprite>());
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage8Cushions(StageScene s, params int[] order)
+	{
+		foreach (var cushion in order) s.Tap("ChildRoom02_Cushion0" + cushion);
+	}
+
+	[Fact]
+	public void Stage8PieCushionsKeyAndOvenToTheClear()
+	{
+		var s = Stage8();
+		s.Tap("Kitchen02_TanaDoor01");
+		Assert.True(s["Item1"].collider.enabled);
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Slot(1);
+		s.Tap("Pie");
+		Assert.Equal(new[] { "st08_pie_mince", null, null, null }, s.Inventory);
+		s.Close();
+		Stage8Cushions(s, 1, 2, 1, 1, 2);
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.True(s["St08_Pudding"].renderer.enabled);
+		s.Close();
+		s.Tap("Item5");
+		s.Close();
+		s.Slot(2);
+		s.Tap("St08_KeyHole");
+		Assert.True(s["KamadoUp"].collider.enabled);
+		s.Tap("KamadoUp");
+		s.Slot(1);
+		s.Tap("St08_PieDummy");
+		Assert.True(s["St08_PieDummy"].renderer.enabled);
+		s.Close();
+		Assert.True(s["Item4"].activeSelf);
+		s.Tap("KamadoUp");
+		Assert.Equal(s.Row(6), s.Label);
+		s.Tap("Item4");
+		s.Close();
+		s.Slot(1);
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(7), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage8WrongCushionsMirrorPieAndLil()
+	{
+		var s = Stage8();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(3), s.Label);
+		s.Close();
+		Stage8Cushions(s, 1, 1, 2, 1, 2);
+		Assert.Equal(s.Row(4), s.Label);
+		Assert.False(s["Item5"].activeSelf);
+		s.Close();
+		Stage8Cushions(s, 1, 2, 1, 1, 2);
+		Assert.Equal(s.Row(5), s.Label);
+		s.Close();
+
+		s.Tap("Item5");
+		s.Close();
+		s.Tap("St08_KeyHole");
+		Assert.False(s["KamadoUp"].collider.enabled);
+		s.Tap("Kitchen02_TanaDoor01");
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Close();
+		s.Slot(2);
+		s.Slot(2);
+		s.Slot(3);
+		s.Tap("Mince");
+		Assert.Equal(new[] { "st08_key", "st08_pie_mince", null, null }, s.Inventory);
+		s.Close();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(8), s.Label);
+	}
 }
