@@ -297,4 +297,67 @@ public class Stages06To10Tests
 		s.Tap("Lil_Stage");
 		Assert.Equal(s.Row(8), s.Label);
 	}
+
+	static StageScene Stage9()
+	{
+		var s = new StageScene(9, "TextUp", "St09_Input", "BookShelfUp", "st09_cookie_katanuki");
+		var dials = Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St09_Input"])).ToArray();
+		foreach (var dial in dials) dial.SetSprite("n_0");
+		s.Set("Input_sprt", dials);
+		s.Set("btn_ok", s.Sprite<tk2dSprite>("btn_ok", s["St09_Input"]));
+		s.Set("St09_Input", s["St09_Input"].AddComponent<tk2dSprite>());
+		s["BookShelfUp"].collider.enabled = false;
+		s.Set("BookShelfUp", s["BookShelfUp"]);
+		s.Item(1, "st09_cookie_katanuki", s["BookShelfUp"]);
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage9Dials(StageScene s, int first, int second)
+	{
+		for (int i = 0; i < first; i++) s.Tap("Input01");
+		for (int i = 0; i < second; i++) s.Tap("Input02");
+		s.Tap("btn_ok");
+	}
+
+	[Fact]
+	public void Stage9DialLockAndCutterToTheClear()
+	{
+		var s = Stage9();
+		s.Tap("St09_Input");
+		Assert.Equal(s.Row(7), s.Label);
+		Assert.True(s.CM.Gretel_sprt.gameObject.activeSelf);
+		Stage9Dials(s, 2, 5);
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.False(s["St09_Input"].collider.enabled || s["btn_ok"].collider.enabled);
+		s.Close();
+		s.Tap("BookShelfUp");
+		s.Tap("Item1");
+		s.Close();
+		s.Slot(1);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage9WrongCodeWrapsAndGrannyWithoutTheCutter()
+	{
+		var s = Stage9();
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(2), s.Label);
+		s.Close();
+		s.Tap("BookShelfUp");
+		Assert.NotEqual(0f, s["BookShelfUp"].transform.position.y);
+		s.Tap("St09_Input");
+		Stage9Dials(s, 2, 4);
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.Equal("n_4", s.Get<tk2dSprite[]>("Input_sprt")[1].GetCurrentSpriteDef().name);
+		for (int i = 0; i < 10; i++) s.Tap("Input03");
+		Assert.Equal("n_0", s.Get<tk2dSprite[]>("Input_sprt")[2].GetCurrentSpriteDef().name);
+		Stage9Dials(s, 0, 1);
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.True(s["BookShelfUp"].collider.enabled);
+	}
 }
