@@ -360,4 +360,83 @@ public class Stages06To10Tests
 		Assert.Equal(s.Row(6), s.Label);
 		Assert.True(s["BookShelfUp"].collider.enabled);
 	}
+
+	static StageScene Stage10()
+	{
+		var s = new StageScene(10, "TextUp", "KamadoUp", "St10_Tray", "ChildRoom02_Pudding", "st10_key", "st10_recipe");
+		var tray = s["St10_Tray"];
+		s.Set("GingerArm_sprt", new[] { "GingerArmLeft", "GingerArmRight", "GingerArmLeftUp", "GingerArmRightUp" }
+			.Select((name, i) => s.Sprite<tk2dSprite>(name, tray, i < 2)).ToArray());
+		var feet = new[] { s.Sprite<tk2dSprite>("GingerFootLeft", tray), s.Sprite<tk2dSprite>("GingerFootRight", tray) };
+		feet[0].transform.localPosition = new Vector3(-50f, -114f, 0f);
+		feet[1].transform.localPosition = new Vector3(50f, -114f, 0f);
+		feet[1].transform.localScale = new Vector3(-1f, 1f, 1f);
+		s.Set("GingerFoot_sprt", feet);
+		s.Set("St10_KeyHole", s.Object("St10_KeyHole"));
+		var door = s["Kitchen02_TanaDoor02"].GetComponent<tk2dSprite>();
+		door.collider.enabled = false;
+		s.Set("Kitchen02_TanaDoor02", door);
+		var item2 = s.Item(2, "st10_recipe").GetComponent<tk2dSprite>();
+		item2.collider.enabled = false;
+		s.Set("Item2", item2);
+		s.Set("Item1", s.Item(1, "st10_key", s["ChildRoom02_Pudding"], false));
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage10Limbs(StageScene s, params string[] limbs)
+	{
+		s.Tap("KamadoUp");
+		s.Tap("St10_Tray");
+		Assert.Equal(s.Row(4), s.Label);
+		foreach (var limb in limbs) s.Tap("Ginger" + limb);
+	}
+
+	[Fact]
+	public void Stage10GingerbreadKeyAndRecipeToTheClear()
+	{
+		var s = Stage10();
+		Stage10Limbs(s, "FootLeft", "FootRight", "ArmRight", "ArmLeft");
+		Assert.Equal(s.Row(7), s.Label);
+		Assert.Equal("st10_gingercookie_arm_4", s["GingerArmLeftUp"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		Assert.True(s["Item1"].activeSelf);
+		s.Close();
+		Assert.Equal("何かあるかな", s.Label);
+		Assert.Equal(0f, s["KamadoUp"].transform.position.y);
+		s.Close();
+		s.Tap("ChildRoom02_Pudding");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Tap("Item1");
+		s.Close();
+		s.Slot(1);
+		s.Tap("St10_KeyHole");
+		Assert.True(s["Kitchen02_TanaDoor02"].collider.enabled);
+		s.Tap("Kitchen02_TanaDoor02");
+		s.Tap("Item2");
+		s.Close();
+		s.Slot(1);
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(6), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage10WrongLimbOrderKeyholeAndLotte()
+	{
+		var s = Stage10();
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(0), s.Label);
+		s.Close();
+		s.Tap("St10_KeyHole");
+		Assert.False(s["Kitchen02_TanaDoor02"].collider.enabled);
+		Stage10Limbs(s, "FootRight", "FootLeft", "ArmRight", "ArmLeft");
+		Assert.Equal(s.Row(4), s.Label);
+		Assert.False(s["Item1"].activeSelf);
+		Assert.True(s["GingerArmLeft"].activeSelf && s["GingerFootLeft"].collider.enabled);
+		Assert.Equal(new Vector3(1f, 1f, 1f), s["GingerFootLeft"].transform.localScale);
+		Assert.Equal(-114f, s["GingerFootRight"].transform.localPosition.y);
+		foreach (var limb in new[] { "FootLeft", "FootRight", "ArmRight", "ArmLeft" }) s.Tap("Ginger" + limb);
+		Assert.Equal(s.Row(7), s.Label);
+	}
 }
