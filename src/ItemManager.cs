@@ -48,7 +48,8 @@ public class ItemManager : MonoBehaviour {
 	public void ItemGet (int Num) {
 		GameObject ItemObj = GameObject.Find ("Item" + Num);
 		string ItemName = ItemObj.GetComponent<tk2dSprite> ().GetCurrentSpriteDef ().name;
-		ItemObj.SetActive (false);
+		ItemObj.renderer.enabled = false;
+		ItemObj.collider.enabled = false;
 		for (int i = 0; i < UseItemSprite.Length; i++) {
 			if (!UseItemSprite [i].renderer.enabled) {
 				UseItemSprite [i].SetSprite (ItemName);

@@ -11,7 +11,7 @@ public class ItemsAndClearTests
 		var s = Stages01To05Tests.Stage3();
 		s.Tap("Item1");
 		Assert.Equal(new[] { "st03_pretzelscookie", null, null, null }, s.Inventory);
-		Assert.False(s["Item1"].activeSelf);
+		Assert.False(s["Item1"].renderer.enabled || s["Item1"].collider.enabled);
 		Assert.Equal(1, Engine.Count("AudioController.Play(0sys_itemget)"));
 		s.Close();
 		foreach (var n in new[] { 2, 3, 4 })
