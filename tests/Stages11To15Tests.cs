@@ -110,4 +110,106 @@ public class Stages11To15Tests
 		s.Tap("CandyStick");
 		Assert.Equal(new[] { "st11_candystick_2", null, null, null }, s.Inventory);
 	}
+
+	static StageScene Stage12()
+	{
+		var s = new StageScene(12, "TextUp", "st12_match", "st12_matchopen", "St12_Candle", "st12_match_fire", "st12_match_1", "st12_sewing", "st10_key");
+		s.Set("Match_Miss", s.Sprite<tk2dSprite>("Match_Miss"));
+		s.Set("Candle", s.Sprite<tk2dSprite>("Candle", s["St12_Candle"]));
+		s.Set("Candle_Dummy", s.Sprite<tk2dSprite>("Candle_Dummy"));
+		s.Set("Melt", Stages01To05Tests.Hidden(s, "Melt", s["St12_Candle"]));
+		s.Set("Melt_Dummy", Stages01To05Tests.Hidden(s, "Melt_Dummy", null));
+		s.Set("Item5", s.Item(5, "st10_key", s["St12_Candle"], false));
+		var door = s["Kitchen02_TanaDoor02"].GetComponent<tk2dSprite>();
+		door.collider.enabled = false;
+		s.Set("Kitchen02_TanaDoor02", door);
+		var sewing = s.Item(3, "st12_sewing").GetComponent<tk2dSprite>();
+		sewing.collider.enabled = false;
+		s.Set("Item3", sewing);
+		s.Set("St12_Lock", s.Object("St12_Lock"));
+		s.Item(1, "st12_match");
+		s.Item(2, "st12_match_fire").collider.enabled = false;
+		s.Item(4, "st12_match_1").collider.enabled = false;
+		s.Object("Match", s["st12_match"]);
+		s.Object("MatchBox", s["st12_matchopen"]);
+		s.Object("St12_Strike", s["st12_match"]).tag = "Touch";
+		s.Object("St12_Memo");
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	/// <summary>Opens the match box and takes out a match, which the next swipes strike.</summary>
+	static void Stage12TakeAMatch(StageScene s)
+	{
+		s.Tap("Match");
+		Assert.Equal(s.Row(9), s.Label);
+		s.Tap("MatchBox");
+		Assert.Equal("st12_match_1", s.Inventory[1]);
+		s.Slot(2);
+	}
+
+	static void Stage12Strike(StageScene s, params int[] directions)
+	{
+		foreach (var dx in directions)
+			Player.Swipe(s["St12_Strike"], new Vector2(300f, 500f), new Vector2(300f + dx, 500f), new Vector2(300f + 2 * dx, 500f));
+		Player.Frames(2);
+	}
+
+	[Fact]
+	public void Stage12MatchCandleKeyAndSewingKitToTheClear()
+	{
+		var s = Stage12();
+		s.Tap("Item1");
+		Stage12TakeAMatch(s);
+		Stage12Strike(s, -100, 100, 100);
+		Assert.Equal(new[] { "st12_match_fire", null, null, null }, s.Inventory);
+		s.Close();
+		s.Tap("St12_Candle");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Slot(1);
+		s.Tap("Candle");
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.True(s["Melt"].renderer.enabled);
+		s.Tap("Item5");
+		s.Close();
+		s.Slot(1);
+		s.Tap("St12_Lock");
+		s.Tap("Kitchen02_TanaDoor02");
+		s.Tap("Item3");
+		s.Close();
+		s.Slot(1);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(7), s.Label);
+		Assert.Equal(new string[4], s.Inventory);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage12WrongStrikeCandleLockAndGranny()
+	{
+		var s = Stage12();
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(2), s.Label);
+		s.Close();
+		s.Tap("St12_Memo");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Tap("St12_Lock");
+		Assert.False(s["Kitchen02_TanaDoor02"].collider.enabled);
+		s.Tap("Item1");
+		s.Tap("Match");
+		s.Close();
+		Assert.Equal(0f, s["st12_match"].transform.position.y);
+		s.Close();
+		s.Slot(1);
+		s.Slot(1);
+		Stage12TakeAMatch(s);
+		Stage12Strike(s, -100, -100);
+		Assert.Null(s.Inventory[1]);
+		Player.Run(1f);
+		Assert.InRange(s["Match_Miss"].GetComponent<tk2dSprite>().color.a, 0.4f, 0.6f);
+		Stage12TakeAMatch(s);
+		Stage12Strike(s, -100, 100, 100);
+		Assert.Equal("st12_match_fire", s.Inventory[0]);
+	}
 }
