@@ -212,4 +212,172 @@ public class Stages11To15Tests
 		Stage12Strike(s, -100, 100, 100);
 		Assert.Equal("st12_match_fire", s.Inventory[0]);
 	}
+
+	/// <summary>The fields a stage with a bad ending assigns for it: the ending's sprites, frames and buttons.</summary>
+	static GameObject EndingParts(StageScene s, string ending)
+	{
+		var up = s[ending];
+		s.Set("AM", s["Ad"].GetComponent<AdManager>());
+		s.Set("EndBase", s.Sprite<tk2dSprite>("EndBase", up));
+		s.Set("EndLogo", s.Sprite<tk2dSprite>("EndLogo", up));
+		s.Set("EndBack", s.Sprite<tk2dSprite>("EndBack", up));
+		s.Set("ToolBar", s["BottomToolbar"]);
+		s.Set("ItemFrame", s.Object("ItemFrame"));
+		s.Set("TextFrame", s["TextFrame"]);
+		s.Set("btn_home", s.Object("btn_home", up, false));
+		s.Set("btn_retry", s.Object("btn_retry", up, false));
+		return up;
+	}
+
+	/// <summary>The ending has played: saved, and its home and retry buttons shown.</summary>
+	static void EndingShown(StageScene s, string key)
+	{
+		Assert.Equal("OK", PlayerPrefs.GetString(key));
+		Assert.True(s.Get<GameObject>("btn_home").activeInHierarchy && s.Get<GameObject>("btn_retry").activeInHierarchy);
+		Assert.False(s.Cleared);
+	}
+
+	static StageScene Stage13()
+	{
+		var s = new StageScene(13, "TextUp", "Ending01", "St13_Sewing", "St13_Pincushion", "st13_sweet", "st13_spices_blue", "st13_spices_green", "st13_spices_red");
+		EndingParts(s, "Ending01");
+		s.Set("Soup_sprt", s.Sprite<tk2dSprite>("Soup"));
+		s.Set("SoupDummy_sprt", s.Sprite<tk2dSprite>("SoupDummy"));
+		s.Set("UIBtn", s.Arrows);
+		s.Set("Kitchen02_TanaDoor02", s["Kitchen02_TanaDoor02"].GetComponent<tk2dSprite>());
+		var sewing = s["St13_Sewing"].AddComponent<tk2dSprite>();
+		sewing.collider.enabled = false;
+		s.Set("St13_Sewing", sewing);
+		var window = s.Sprite<tk2dSprite>("BathRoom_WindowLeft");
+		window.collider.enabled = false;
+		s.Set("BathRoom_WindowLeft", window);
+		s.Set("Granny_Before", s.Object("Granny_Before"));
+		s.Set("Granny_After", s.Object("Granny_After", null, false));
+		s.Set("Granny_Nazo", s.Sprite<tk2dSprite>("Granny_Nazo"));
+		s.Item(1, "st13_sweet").collider.enabled = false;
+		var spices = new[] { "blue", "green", "red" };
+		for (int i = 0; i < 3; i++)
+		{
+			var spice = Stages01To05Tests.Hidden(s, "Item" + (i + 2), null);
+			spice.SetSprite("st13_spices_" + spices[i]);
+			spice.collider.enabled = false;
+			s.Set("Item" + (i + 2), spice);
+		}
+		var pot = Stages01To05Tests.Hidden(s, "Pot", null);
+		pot.collider.enabled = false;
+		s.Set("Pot", pot);
+		s.Object("St13_Pot");
+		s.Object("Granny2_Stage");
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	/// <summary>The sweet to Peta, the window's fade, and the three spices picked up.</summary>
+	static void Stage13Spices(StageScene s)
+	{
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(2), s.Label);
+		s.Close();
+		Assert.Equal("st13_sweet", s.Inventory[0]);
+		s.Slot(1);
+		s.Tap("Peta_Stage");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Close();
+		s.Tap("BathRoom_WindowLeft");
+		Assert.Equal(s.Row(9), s.Label);
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
+		Player.Run(6.1f);
+		s.Close();
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.True(s["Granny_After"].activeSelf && s["Pot"].collider.enabled);
+		s.Close();
+		for (int i = 2; i <= 4; i++)
+		{
+			s.Tap("Item" + i);
+			s.Close();
+		}
+		Assert.Equal(new[] { "st13_spices_blue", "st13_spices_green", "st13_spices_red", null }, s.Inventory);
+	}
+
+	static void Stage13Soup(StageScene s, params int[] slots)
+	{
+		foreach (var slot in slots)
+		{
+			s.Slot(slot);
+			s.Tap("Pot");
+		}
+	}
+
+	[Fact]
+	public void Stage13SpicesBlueRedGreenToTheClear()
+	{
+		var s = Stage13();
+		Stage13Spices(s);
+		Stage13Soup(s, 1, 3, 2);
+		Assert.Equal(s.Row(14), s.Label);
+		Assert.Equal("st13_pot_pink", s["Soup"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		s.Tap("Granny2_Stage");
+		Assert.Equal(s.Row(15), s.Label);
+		s.TapBtn(4);
+		Assert.Equal(s.Row(19), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+		Assert.False(PlayerPrefs.HasKey("ending1"));
+	}
+
+	[Fact]
+	public void Stage13AnyOtherOrderIsTheBadEnding()
+	{
+		var s = Stage13();
+		Stage13Spices(s);
+		Stage13Soup(s, 2, 1, 3);
+		Assert.Equal(s.Row(13), s.Label);
+		Assert.Equal("st13_pot_green", s["Soup"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		s.Tap("Granny2_Stage");
+		Assert.Equal(s.Row(21), s.Label);
+		s.TapBtn(3);
+		s.Close();
+		Assert.Equal("OK", PlayerPrefs.GetString("ending1"));
+		Player.Run(7.1f);
+		Assert.Equal(s.Row(26), s.Label);
+		s.TapBtn(2);
+		s.Close();
+		Assert.False(s.Get<GameObject>("btn_home").activeSelf);
+		Player.Run(5.1f);
+		Assert.Equal(s.Row(30), s.Label);
+		EndingShown(s, "ending1");
+	}
+
+	[Fact]
+	public void Stage13CharactersSewingBoxAndPot()
+	{
+		var s = Stage13();
+		foreach (var (who, row) in new[] { ("Granny2", 7), ("Lil", 3), ("Peta", 1), ("Granny", 2) })
+		{
+			s.Tap(who + "_Stage");
+			Assert.Equal(s.Row(row), s.Label);
+			s.Close();
+		}
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(8), s.Label);
+		s.Close();
+		s.Slot(1);
+		s.Tap("Peta_Stage");
+		s.Close();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Close();
+		s.Tap("St13_Pot");
+		Assert.Equal(s.Row(12), s.Label);
+		s.Tap("St13_Sewing");
+		Assert.NotEqual(0f, s["St13_Sewing"].transform.position.y);
+		s.Tap("Kitchen02_TanaDoor02");
+		s.Tap("St13_Sewing");
+		Assert.Equal(s.Row(10), s.Label);
+		s.Tap("St13_Pincushion");
+		Assert.Equal(s.Row(11), s.Label);
+		s.Close();
+		Assert.Equal(s.Row(10), s.Label);
+		Assert.Equal(0f, s["St13_Sewing"].transform.position.y);
+	}
 }
