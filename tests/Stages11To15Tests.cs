@@ -380,4 +380,122 @@ public class Stages11To15Tests
 		Assert.Equal(s.Row(10), s.Label);
 		Assert.Equal(0f, s["St13_Sewing"].transform.position.y);
 	}
+
+	static StageScene Stage14()
+	{
+		var s = new StageScene(14, "TextUp", "Ending02", "St14_Box", "St14_Input", "st14_button", "st14_red_shoes", "st14_doll", "st14_doll_2");
+		EndingParts(s, "Ending02");
+		s.Set("InputUp", s["St14_Input"]);
+		s.Set("Input_sprt", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St14_Input"])).ToArray());
+		s.Set("btn_ok", s.Sprite<tk2dSprite>("btn_ok", s["St14_Input"]));
+		s.Set("Box_sprt", s["St14_Box"].AddComponent<tk2dSprite>());
+		s.Set("Item3", s.Item(3, "st14_doll", s["St14_Box"], false));
+		s.Set("Doll_Eye", Stages01To05Tests.Hidden(s, "Doll_Eye", s["st14_doll"]));
+		s.Set("Doll_Shoes", Stages01To05Tests.Hidden(s, "Doll_Shoes", s["st14_doll"]));
+		s.Object("DollUp", s["st14_doll"]);
+		s.Item(1, "st14_button");
+		s.Item(2, "st14_red_shoes");
+		s.Item(4, "st14_doll_2").collider.enabled = false;
+		s.Object("St14_Picture");
+		foreach (var who in People) s.Object(who + "_Stage");
+		s.Set("Lil_Stage", s["Lil_Stage"]);
+		return s.Start();
+	}
+
+	/// <summary>The button and shoes picked up, the box's code 4, 0, 2 entered and the doll taken out.</summary>
+	static void Stage14Doll(StageScene s)
+	{
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Close();
+		s.Tap("St14_Box");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Tap("St14_Input");
+		Assert.Equal(s.Row(6), s.Label);
+		for (int i = 0; i < 4; i++) s.Tap("Input01");
+		s.Tap("Input03");
+		s.Tap("Input03");
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.Equal("st14_woodbox_open", s["St14_Box"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		s.Tap("Item3");
+		Assert.Equal(new[] { "st14_button", "st14_red_shoes", "st14_doll", null }, s.Inventory);
+	}
+
+	[Fact]
+	public void Stage14CodeButtonShoesAndTheDollToTheClear()
+	{
+		var s = Stage14();
+		Assert.Equal(1, Engine.Count("Error: Coroutine '_Start' couldn't be started! (Manager)"));
+		Stage14Doll(s);
+		s.Slot(1);
+		s.Tap("DollUp");
+		Assert.True(s["Doll_Eye"].renderer.enabled);
+		s.Slot(2);
+		s.Tap("DollUp");
+		Assert.True(s["Doll_Shoes"].renderer.enabled);
+		Assert.Equal(new[] { "st14_doll_2", null, null, null }, s.Inventory);
+		s.Close();
+		s.Slot(1);
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(10), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage14ThePlainDollIsTheBadEnding()
+	{
+		var s = Stage14();
+		Stage14Doll(s);
+		s.Close();
+		s.Slot(3);
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(11), s.Label);
+		s.TapBtn();
+		Assert.Equal(s.Row(12), s.Label);
+		Assert.False(s["Lil_Stage"].activeSelf);
+		s.Close();
+		Assert.Equal("OK", PlayerPrefs.GetString("ending2"));
+		Player.Run(4.1f);
+		Assert.Equal(s.Row(14), s.Label);
+		s.TapBtn(3);
+		Assert.Equal(40, s.Text.fontSize);
+		s.TapBtn(5);
+		Assert.Equal(26, s.Text.fontSize);
+		Assert.Equal(s.Row(22), s.Label);
+		s.Close();
+		Player.Run(5.1f);
+		Assert.Equal(s.Row(24), s.Label);
+		EndingShown(s, "ending2");
+	}
+
+	[Fact]
+	public void Stage14WrongCodeBoxPictureAndLil()
+	{
+		var s = Stage14();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(3), s.Label);
+		s.Close();
+		s.Tap("St14_Picture");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Tap("St14_Box");
+		s.Tap("St14_Input");
+		s.Tap("Input02");
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(7), s.Label);
+		for (int i = 0; i < 9; i++) s.Tap("Input02");
+		s.Close();
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.Equal(0f, s["St14_Box"].transform.position.y);
+		Assert.False(s["Item3"].activeSelf);
+		s.Close();
+		Stage14Doll(s);
+		s.Close();
+		s.Tap("St14_Box");
+		Assert.Equal(s.Row(9), s.Label);
+		s.Tap("DollUp");
+		Assert.False(s["Doll_Eye"].renderer.enabled);
+	}
 }
