@@ -348,9 +348,6 @@ public class ManagerSt15 : MonoBehaviour {
                     {
                         Forest01_Obj[2].SetActive(false);
                         Forest01_Obj[0].SetActive(true);
-                        // clear_cnt is set to 0 before the check below, so row 23 is always shown
-                        // on this path.
-                        clear_cnt = 0;
                         BM.TextUp("TextUp");
 
                         if (clear_cnt == 2)
@@ -363,6 +360,7 @@ public class ManagerSt15 : MonoBehaviour {
                             CM.CharaUpOn(StageText.Data[23].Charactor);
                             StageTextProcessing(23);
                         }
+                        clear_cnt = 0;
 
 						end_flg = true;
 
@@ -551,10 +549,9 @@ public class ManagerSt15 : MonoBehaviour {
             ending_flg = true;
             StartCoroutine("Ending");
         }
-        // end_flg is never cleared here. While ending_flg is false, each Back press starts the
-        // Ending bad branch again.
         if (end_flg == true)
         {
+            end_flg = false;
             BM.UpScreen("Ending03");
             TextFrame.SetActive(false);
             ToolBar.SetActive(false);

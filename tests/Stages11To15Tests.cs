@@ -498,4 +498,129 @@ public class Stages11To15Tests
 		s.Tap("DollUp");
 		Assert.False(s["Doll_Eye"].renderer.enabled);
 	}
+
+	static StageScene Stage15(bool withItems = true)
+	{
+		var s = new StageScene(15, "TextUp", "Ending03", "st15_pan", "st15_schop", "st15_sketchbook");
+		EndingParts(s, "Ending03");
+		s.Set("Forest01_Obj", Enumerable.Range(1, 3).Select(i => s["Forest01_Obj0" + i]).ToArray());
+		s.Set("Forest01_Obj04", s.Object("Forest01_Obj04", s["Bg01"], false));
+		s.Set("St15_Wood", s.Sprite<tk2dSprite>("St15_Wood"));
+		s.Set("St15_Pan", Stages01To05Tests.Hidden(s, "St15_Pan", null));
+		s.Set("btn2", s.Sprite<UISprite>("btn2"));
+		s.Set("btn", new[] { s.Object("St15_btn01"), s.Object("St15_btn02") });
+		s.Set("btn_Forest", new[] { s.Object("St01_btnLeft"), s.Object("St01_btnRight") });
+		s.Set("St15_Hole", s.Sprite<tk2dSprite>("St15_Hole", s["Forest01_Obj04"]));
+		s.Set("Sketchbook", s.Sprite<tk2dSprite>("Sketchbook", s["st15_sketchbook"]));
+		s.Set("Kitchen02_Poster", s.Sprite<tk2dSprite>("Kitchen02_Poster"));
+		s.Set("Kitchen02_Tubo01", s.Sprite<tk2dSprite>("Kitchen02_Tubo01"));
+		s.Set("Kitchen02_UnderGround", s.Object("Kitchen02_UnderGround", null, false));
+		s.Item(1, "st15_pan");
+		s.Item(2, "st15_schop");
+		foreach (var who in People) s.Object(who + "_Stage");
+		s.Start();
+		if (!withItems) return s;
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Close();
+		return s;
+	}
+
+	/// <summary>Forest moves, each after the bread is put on the wood where true, closing any line shown.</summary>
+	static void Stage15Walk(StageScene s, params (string way, bool bread)[] moves)
+	{
+		foreach (var (way, bread) in moves)
+		{
+			if (bread) s.Tap("St15_Wood");
+			s.Tap("St01_btn" + way);
+			if (s.UpscreenCloseBtn.activeSelf) s.Close();
+		}
+	}
+
+	[Fact]
+	public void Stage15BreadWalkShovelLetterAndPosterToTheClear()
+	{
+		var s = Stage15();
+		s.Slot(1);
+		Stage15Walk(s, ("Left", true), ("Right", true));
+		s.Tap("St15_Wood");
+		s.Tap("St01_btnRight");
+		Assert.True(s["Forest01_Obj04"].activeSelf);
+		Assert.False(s["St15_Wood"].activeSelf || s["St01_btnLeft"].activeSelf);
+		s.Tap("St15_Hole");
+		Assert.Equal(s.Row(5), s.Label);
+		s.Close();
+		s.Slot(2);
+		s.Tap("St15_Hole");
+		Assert.Equal(s.Row(25), s.Label);
+		s.Close();
+		Assert.Equal(s.Row(27), s.Label);
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
+		s.Tap("Sketchbook");
+		s.Tap("Sketchbook");
+		Assert.Equal(s.Row(26), s.Label);
+		s.Close();
+		Assert.Equal(s.Row(6), s.Label);
+		s.TapBtn();
+		Assert.Equal(s.Row(7), s.Label);
+		s.Close();
+		Assert.Equal(StageScene.Centre, s["Bg07"].transform.localPosition);
+		s.Tap("Kitchen02_Poster");
+		Assert.Equal(s.Row(28), s.Label);
+		Assert.True(s["Kitchen02_UnderGround"].activeSelf);
+		s.Close();
+		s.Tap("btn_under");
+		Assert.Equal(s.Row(9), s.Label);
+		s.TapBtn(6);
+		Assert.Equal(s.Row(15), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage15AnUnsolvedThirdMoveIsTheBadEnding()
+	{
+		var s = Stage15();
+		Stage15Walk(s, ("Right", false), ("Right", false));
+		s.Tap("St01_btnRight");
+		Assert.Equal(s.Row(23), s.Label);
+		s.Close();
+		Assert.Equal("OK", PlayerPrefs.GetString("ending3"));
+		// A close during the ending's wait does not start it again.
+		Player.Run(2f);
+		s.Close();
+		Player.Run(5.1f);
+		Assert.Equal(s.Row(19), s.Label);
+		s.TapBtn(2);
+		Assert.Equal(s.Row(21), s.Label);
+		s.Close();
+		Player.Run(5.1f);
+		Assert.Equal(s.Row(30), s.Label);
+		EndingShown(s, "ending3");
+		Assert.Equal(1, Engine.Count("AudioController.Play(BadEnd)"));
+		Assert.Equal(1, Engine.Count("AudioController.Stop(0sys_close)"));
+	}
+
+	[Fact]
+	public void Stage15ForestHintsAndTheRow29Turns()
+	{
+		var s = Stage15(false);
+		s.Tap("St01_btnLeft");
+		Assert.Equal(s.Row(24), s.Label);
+		s.Close();
+		s.Tap("St15_Wood");
+		Assert.Equal(s.Row(4), s.Label);
+		s.Tap("Kitchen02_Poster");
+		Assert.True(s["Kitchen02_Poster"].renderer.enabled);
+
+		foreach (var last in new[] { "Left", "Right" })
+		{
+			s = Stage15();
+			s.Slot(1);
+			Stage15Walk(s, ("Left", true), ("Right", true));
+			s.Tap("St01_btn" + last);
+			Assert.Equal(s.Row(29), s.Label);
+		}
+	}
 }
