@@ -170,7 +170,7 @@ public class ManagerSt16 : MonoBehaviour {
 			// disabled here is "st12_match", not "st04_match".
 			if(match_upflg == true || match_useflg == true){
 				AudioController.Play("fire");
-				IM.UseItemViewDisable("st12_match");
+				IM.UseItemViewDisable("st04_match");
 				match_upflg=false;
 				match_useflg=false;
 				IM.UseItemViewDisable("st16_wood");

@@ -1,0 +1,104 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Stages 16 to 20 played to their end, and the branches their rules rest on.</summary>
+public class Stages16To20Tests
+{
+	static readonly string[] People = { "Lotte", "Peta", "Granny", "Lil" };
+
+	static tk2dSprite Locked(StageScene s, string name, GameObject parent = null)
+	{
+		var sprite = parent == null && s.Gimmic.transform.Find(name) != null ? s[name].AddComponent<tk2dSprite>() : s.Sprite<tk2dSprite>(name, parent);
+		sprite.collider.enabled = false;
+		return sprite;
+	}
+
+	static StageScene Stage16()
+	{
+		var s = new StageScene(16, "TextUp", "st04_match", "st16_wood", "st16_wood_light", "St16_Input", "UnderGround_Box");
+		s.Set("St16_Snake", s.Sprite<tk2dSprite>("St16_Snake"));
+		s.Set("St16_Input", Locked(s, "St16_Input"));
+		s.Set("UnderGround_Box", Locked(s, "UnderGround_Box"));
+		s.Set("UnderGround_Cage", Locked(s, "UnderGround_Cage"));
+		s.Set("St16_SnakeCage", s.Object("St16_SnakeCage", null, false));
+		s.Set("CharaNameFrameLeft_sprt", s["TextCharaLeft"].GetComponent<UISprite>());
+		s.Set("CharaNameFrameRight_sprt", s["TextCharaRight"].GetComponent<UISprite>());
+		s.Set("Input_sprt", Enumerable.Range(1, 3).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St16_Input"])).ToArray());
+		s.Set("rod_sprt", s.Sprite<tk2dSprite>("St16_MagicCane", s["UnderGround_Box"]));
+		s.Item(1, "st04_match");
+		s.Item(2, "st16_wood");
+		s.Item(3, "st16_wood_light").collider.enabled = false;
+		s.Object("StickUp", s["st16_wood"]);
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	static void Stage16Dials(StageScene s, params int[] turns)
+	{
+		for (int dial = 0; dial < turns.Length; dial++)
+			for (int i = 0; i < turns[dial]; i++) s.Tap("Input0" + (dial + 1));
+	}
+
+	[Fact]
+	public void Stage16FireSnakeDialAndCaneToTheClear()
+	{
+		var s = Stage16();
+		s.Tap("Item1");
+		s.Close();
+		s.Tap("Item2");
+		s.Slot(1);
+		s.Tap("StickUp");
+		Assert.Equal(new[] { "st16_wood_light", null, null, null }, s.Inventory);
+		s.Close();
+		s.Slot(1);
+		s.Tap("St16_Snake");
+		Assert.False(s["St16_Snake"].renderer.enabled);
+		Assert.True(s["St16_SnakeCage"].activeSelf);
+		s.Tap("St16_Input");
+		Assert.Equal(s.Row(4), s.Label);
+		Stage16Dials(s, 3, 1, 2);
+		Assert.Equal(s.Row(6), s.Label);
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
+		Player.Run(2.1f);
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.Equal(0f, s["UnderGround_Box"].transform.position.y);
+		s.Tap("St16_MagicCane");
+		Assert.Equal(s.Row(9), s.Label);
+		Assert.Equal("chara_frame_hansel", s.CM.CharaNameFrameLeft_sprt.spriteName);
+		s.TapBtn();
+		Assert.Equal(s.Row(10), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage16SnakeBeforeTheFireStickWithoutMatchAndDials()
+	{
+		var s = Stage16();
+		foreach (var (who, row) in new[] { ("Lotte", 0), ("Peta", 1), ("Lil", 2) })
+		{
+			s.Tap(who + "_Stage");
+			Assert.Equal(s.Row(row), s.Label);
+			s.Close();
+		}
+		s.Tap("St16_Snake");
+		Assert.Equal(s.Row(7), s.Label);
+		s.Close();
+		Assert.False(s["St16_Input"].collider.enabled);
+		s.Tap("Item2");
+		s.Tap("StickUp");
+		Assert.Equal(new[] { "st16_wood", null, null, null }, s.Inventory);
+		s.Close();
+
+		var dials = s.Get<tk2dSprite[]>("Input_sprt");
+		Stage16Dials(s, 1, 1, 1);
+		Assert.Equal(-30f, dials[0].transform.localPosition.y);
+		Assert.True(dials[0].collider.enabled);
+		Stage16Dials(s, 3);
+		Assert.Equal(-83f, dials[0].transform.localPosition.y);
+		Stage16Dials(s, 3, 0, 1);
+		Assert.Equal("st16_tenkey_btn_clear", dials[1].GetCurrentSpriteDef().name);
+		Assert.False(dials[2].collider.enabled);
+	}
+}
