@@ -101,4 +101,84 @@ public class Stages16To20Tests
 		Assert.Equal("st16_tenkey_btn_clear", dials[1].GetCurrentSpriteDef().name);
 		Assert.False(dials[2].collider.enabled);
 	}
+
+	static StageScene Stage17()
+	{
+		var s = new StageScene(17, "TextUp", "St17_Input", "St17_Broom");
+		s.Set("Dirt", s.Sprite<tk2dSprite>("Dirt"));
+		s.Set("DirtUp", s.Sprite<tk2dSprite>("DirtUp"));
+		var light = s.Object("Light", null, false);
+		s.Set("Light", light);
+		s.Set("Light_sprt", Enumerable.Range(1, 6).Select(i => s.Sprite<tk2dSprite>("Light0" + i, light)).ToArray());
+		s.Set("St17_Input", s["St17_Input"].AddComponent<tk2dSprite>());
+		s.Set("Input_sprt", Enumerable.Range(1, 6).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St17_Input"])).ToArray());
+		s.Set("St17_Broom", Locked(s, "St17_Broom"));
+		s.Set("CharaNameFrameLeft_sprt", s["TextCharaLeft"].GetComponent<UISprite>());
+		s.Set("CharaNameFrameRight_sprt", s["TextCharaRight"].GetComponent<UISprite>());
+		s.Item(1, "st07_handkerchief").collider.enabled = false;
+		s.Object("St17_Magic");
+		foreach (var who in People) s.Object(who + "_Stage");
+		return s.Start();
+	}
+
+	[Fact]
+	public void Stage17HandkerchiefAndSixDigitPadToTheClear()
+	{
+		var s = Stage17();
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(0), s.Label);
+		Assert.Equal("st07_handkerchief", s.Inventory[0]);
+		s.Close();
+		s.Slot(1);
+		s.Tap("DirtUp");
+		Assert.False(s["Dirt"].renderer.enabled);
+		Assert.True(s["Light"].activeSelf);
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
+		Player.Run(3.1f);
+		Assert.Equal(s.Row(4), s.Label);
+		s.Close();
+		s.Tap("St17_Input");
+		Assert.Equal(s.Row(10), s.Label);
+		Stage16Dials(s, 0, 5, 4, 1, 3, 2);
+		Assert.Equal(s.Row(11), s.Label);
+		Player.Run(2.1f);
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.Equal(0f, s["St17_Broom"].transform.position.y);
+		s.TapBtn(3);
+		Assert.Equal(s.Row(8), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage17LotteTwiceDirtWithoutClothLightsAndDigits()
+	{
+		var s = Stage17();
+		s.Tap("DirtUp");
+		Assert.True(s["Dirt"].renderer.enabled);
+		s.Tap("Lotte_Stage");
+		s.Close();
+		s.Tap("Lotte_Stage");
+		Assert.Equal(s.Row(3), s.Label);
+		Assert.Equal(new[] { "st07_handkerchief", null, null, null }, s.Inventory);
+		s.Close();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(1), s.Label);
+		s.Close();
+		s.Tap("St17_Magic");
+		Assert.Equal(s.Row(2), s.Label);
+
+		s["Light"].SetActive(true);
+		s.Tap("Light03");
+		Assert.False(s["Light03"].collider.enabled);
+		Player.Run(2.1f);
+		Assert.True(s["Light03"].GetComponent<tk2dSprite>().color.a >= 1f);
+		Player.Run(4f);
+		Assert.True(s["Light03"].collider.enabled);
+
+		Stage16Dials(s, 6, 5);
+		Assert.Equal("st17_tenkey_0", s.Get<tk2dSprite[]>("Input_sprt")[0].GetCurrentSpriteDef().name);
+		Assert.Equal("st17_tenkey_5", s.Get<tk2dSprite[]>("Input_sprt")[1].GetCurrentSpriteDef().name);
+		Assert.False(s["St17_Broom"].collider.enabled);
+	}
 }
