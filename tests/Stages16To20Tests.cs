@@ -181,4 +181,82 @@ public class Stages16To20Tests
 		Assert.Equal("st17_tenkey_5", s.Get<tk2dSprite[]>("Input_sprt")[1].GetCurrentSpriteDef().name);
 		Assert.False(s["St17_Broom"].collider.enabled);
 	}
+
+	static readonly string[] Jewels = { "st18_jewel_yellow", "st18_jewel_blue", "st18_jewel_green", "st18_jewel_red" };
+	static readonly string[] Sockets = { "1st", "2nd", "3rd", "4th" };
+
+	static StageScene Stage18()
+	{
+		var s = new StageScene(18, new[] { "TextUp", "KamadoUp", "BookShelfUp", "TanaWhite03Up", "ChildRoom02_Shelf", "St18_Barrel",
+			"St18_PurpleHint", "St18_Hat", "St18_Socket" }.Concat(Jewels).ToArray());
+		var sockets = Sockets.Select(n => Stages01To05Tests.Hidden(s, n, s["St18_Socket"])).ToArray();
+		foreach (var socket in sockets) socket.collider.enabled = true;
+		s.Set("Input_sprt", sockets);
+		s.Set("Purple_sprt", s.Sprite<tk2dSprite>("Purple", s["St18_Socket"]));
+		s.Set("Futa", s.Sprite<tk2dSprite>("Futa"));
+		var hat = Locked(s, "St18_Hat");
+		s.Set("St18_Hat", hat);
+		s.Set("hat_sprt", hat);
+		var places = new[] { "KamadoUp", null, "BookShelfUp", "TanaWhite03Up" };
+		for (int i = 0; i < 4; i++) s.Item(i + 1, Jewels[i], places[i] == null ? null : s[places[i]]);
+		foreach (var who in People) s.Object(who + "_Stage");
+		s.Start();
+		for (int i = 1; i <= 4; i++)
+		{
+			s.Tap("Item" + i);
+			s.Close();
+		}
+		Assert.Equal(Jewels, s.Inventory);
+		s.Tap("St18_Socket");
+		return s;
+	}
+
+	[Fact]
+	public void Stage18FourJewelsAndTheHatToTheClear()
+	{
+		var s = Stage18();
+		for (int i = 0; i < 4; i++)
+		{
+			s.Slot(i + 1);
+			s.Tap(Sockets[i]);
+		}
+		Assert.Equal(s.Row(2), s.Label);
+		Assert.False(s["Purple"].renderer.enabled || s["Futa"].renderer.enabled);
+		Assert.Equal(new string[4], s.Inventory);
+		s.Tap("St18_Hat");
+		Assert.Equal(s.Row(3), s.Label);
+		s.TapBtn(3);
+		Assert.Equal(s.Row(6), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage18WrongSocketsBarrelHintAndLil()
+	{
+		var s = Stage18();
+		s.Tap("1st");
+		Assert.Equal(1, Engine.Count("aaaaff"));
+		foreach (var (slot, socket) in new[] { (2, 0), (1, 1), (3, 2), (4, 3) })
+		{
+			s.Slot(slot);
+			s.Tap(Sockets[socket]);
+		}
+		Assert.Equal(Jewels, s.Inventory);
+		Assert.True(s["1st"].collider.enabled);
+		Assert.False(s["1st"].renderer.enabled);
+		Assert.False(s["St18_Hat"].collider.enabled);
+		s.Close();
+
+		s.Tap("St18_Barrel");
+		Assert.Equal(s.Row(1), s.Label);
+		s.Tap("St18_PurpleHint");
+		Assert.Equal(s.Row(8), s.Label);
+		s.Close();
+		Assert.Equal(s.Row(1), s.Label);
+		Assert.Equal(0f, s["St18_Barrel"].transform.position.y);
+		s.Close();
+		s.Tap("Lil_Stage");
+		Assert.Equal(s.Row(0), s.Label);
+	}
 }
