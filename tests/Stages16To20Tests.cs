@@ -259,4 +259,79 @@ public class Stages16To20Tests
 		s.Tap("Lil_Stage");
 		Assert.Equal(s.Row(0), s.Label);
 	}
+
+	static StageScene Stage19()
+	{
+		var s = new StageScene(19, "TextUp", "St19_Box", "St19_Input", "St19_Chest", "St19_Ring", "st19_knife", "st19_memo");
+		s.Set("St19_Plant", s.Sprite<tk2dSprite>("St19_Plant"));
+		s.Set("St19_Box", Locked(s, "St19_Box"));
+		s.Set("St19_Bone", s.Sprite<tk2dSprite>("St19_Bone", s["St19_Box"]));
+		s.Set("St19_BoxDummy", s.Sprite<tk2dSprite>("St19_BoxDummy"));
+		s.Set("Input_sprt", Enumerable.Range(1, 5).Select(i => s.Sprite<tk2dSprite>("Input0" + i, s["St19_Input"])).ToArray());
+		s.Set("btn_ok", s.Sprite<tk2dSprite>("btn_ok", s["St19_Input"]));
+		s.Set("St19_Input", s["St19_Input"]);
+		s.Set("St19_Chest", Locked(s, "St19_Chest"));
+		s.Object("Chest", s["St19_Chest"]);
+		s.Item(1, "st19_knife");
+		s.Item(2, "st19_memo", s["St19_Box"]);
+		s.Object("St19_Barrel");
+		s.Start();
+		Assert.Equal(s.Row(10), s.Label);
+		s.Close();
+		return s;
+	}
+
+	[Fact]
+	public void Stage19KnifeMemoAndTheWordWitchToTheClear()
+	{
+		var s = Stage19();
+		s.Tap("Item1");
+		s.Close();
+		s.Slot(1);
+		s.Tap("St19_Plant");
+		Assert.False(s["St19_Plant"].renderer.enabled);
+		s.Tap("St19_Box");
+		Assert.Equal(s.Row(9), s.Label);
+		s.Tap("Item2");
+		Assert.False(s["St19_Bone"].renderer.enabled);
+		Assert.Equal("st19_memo", s.Inventory[0]);
+		s.Close();
+		s.Tap("St19_Input");
+		Assert.Equal(s.Row(6), s.Label);
+		Stage16Dials(s, 4, 2, 3, 0, 1);
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.Equal("st19_chest_open", s["St19_BoxDummy"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		s.Close();
+		s.Tap("St19_Chest");
+		s.Tap("Chest");
+		Assert.Equal(s.Row(0), s.Label);
+		Assert.Equal(0f, s["St19_Ring"].transform.position.y);
+		s.TapBtn(3);
+		Assert.Equal(s.Row(3), s.Label);
+		s.Close();
+		Assert.True(s.Cleared);
+	}
+
+	[Fact]
+	public void Stage19WrongWordPlantWithoutKnifeAndBarrel()
+	{
+		var s = Stage19();
+		s.Tap("St19_Plant");
+		Assert.Equal(s.Row(5), s.Label);
+		Assert.False(s["St19_Box"].collider.enabled);
+		s.Close();
+		s.Tap("St19_Barrel");
+		Assert.Equal(s.Row(15), s.Label);
+		s.Tap("St19_Input");
+		Stage16Dials(s, 4, 2, 3, 1, 1);
+		Assert.Equal("a_h", s.Get<tk2dSprite[]>("Input_sprt")[3].GetCurrentSpriteDef().name);
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(7), s.Label);
+		Assert.False(s["St19_Chest"].collider.enabled);
+		Stage16Dials(s, 0, 0, 0, 4);
+		Assert.Equal("a_c", s.Get<tk2dSprite[]>("Input_sprt")[3].GetCurrentSpriteDef().name);
+		s.Tap("btn_ok");
+		Assert.Equal(s.Row(8), s.Label);
+	}
 }
