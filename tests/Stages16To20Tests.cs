@@ -334,4 +334,93 @@ public class Stages16To20Tests
 		s.Tap("btn_ok");
 		Assert.Equal(s.Row(8), s.Label);
 	}
+
+	static StageScene Stage20()
+	{
+		var s = new StageScene(20, "TextUp", "BookShelfUp", "St20_Input", "St20_Bottle", "KamadoUp", "St20_Aaa", "St20_Ending", "st20_memo", "st20_open_bottle");
+		s.Set("AnswerText", s.Sprite<UILabel>("AnswerText", s["St20_Input"]));
+		s.Set("St20_Input", s["St20_Input"]);
+		s.Object("btn_ok", s["St20_Input"]);
+		s.Set("St20_Bottle", Locked(s, "St20_Bottle"));
+		s.Set("TextFrame", s.Object("St20_TextFrame", null, false));
+		s.Set("GruGru", s.Sprite<tk2dSprite>("GruGru", s["St20_Bottle"]));
+		s.Set("Crazy_BBA", s.Sprite<tk2dSprite>("Crazy_BBA", s["St20_Bottle"]));
+		s.Set("ToolBar", s["BottomToolbar"]);
+		s.Set("St20_Ending", s["St20_Ending"].AddComponent<tk2dSprite>());
+		s.Set("FrontDoor_Door", s.Sprite<tk2dSprite>("FrontDoor_Door"));
+		s.Set("BBA_Obj", s.Object("BBA_Obj"));
+		s.Set("St20_Fade", Locked(s, "St20_Fade"));
+		s.Set("KamadoUp", s["KamadoUp"]);
+		s.Item(1, "st20_memo", s["BookShelfUp"]);
+		s.Item(2, "st20_open_bottle").collider.enabled = false;
+		s.Object("Granny_Stage");
+		return s.Start();
+	}
+
+	static void Stage20Answer(StageScene s, string word)
+	{
+		s.Call("OnChange", word);
+		s.Tap("btn_ok");
+	}
+
+	[Fact]
+	public void Stage20BottleWitchAndChocolateToTheHappyEnd()
+	{
+		var s = Stage20();
+		s.Tap("St20_Input");
+		Assert.Equal(s.Row(1), s.Label);
+		Assert.True(s["St20_TextFrame"].activeSelf);
+		Stage20Answer(s, "chocolate");
+		Assert.Equal(s.Row(13), s.Label);
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
+		Player.Run(10.1f);
+		Assert.Equal("st20_bottle_grandmother_witch", s["Crazy_BBA"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		Assert.Equal(s.Row(4), s.Label);
+		s.Close();
+		Assert.Equal("st20_open_bottle", s.Inventory[0]);
+		s.Slot(1);
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(5), s.Label);
+		s.TapBtn(2);
+		Assert.Equal(0f, s["KamadoUp"].transform.position.y);
+		s.TapBtn();
+		Assert.Equal(s.Row(8), s.Label);
+		Player.Run(9.1f);
+		Assert.Equal(s.Row(8), s.Label);
+		Assert.True(s["BottomToolbar"].activeSelf);
+		s.TapBtn(2);
+		Assert.Equal(s.Row(10), s.Label);
+		s.Close();
+		s.Tap("FrontDoor_Door");
+		Assert.Equal("entrance_door_open", s["FrontDoor_Door"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		Player.Run(4.9f);
+		Assert.False(PlayerPrefs.HasKey("StageNo20"));
+		Player.Run(0.2f);
+		Assert.Equal(20, PlayerPrefs.GetInt("StageNo20"));
+		Assert.Equal("HappyEnd", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Stage20WrongWordsGrannyAndTheDoorBeforeTheEnd()
+	{
+		var s = Stage20();
+		s.Tap("Granny_Stage");
+		Assert.Equal(s.Row(0), s.Label);
+		s.Close();
+		s.Tap("FrontDoor_Door");
+		Assert.Equal(s.Row(12), s.Label);
+		s.Close();
+		s.Tap("St20_Input");
+		s.Get<UILabel>("AnswerText").text = "cHocolate";
+		Stage20Answer(s, "cHocolate");
+		Assert.Equal(s.Row(2), s.Label);
+		Assert.Equal("", s.Get<UILabel>("AnswerText").text);
+		Assert.True(s["St20_Input"].collider.enabled);
+		s.Close();
+		Assert.False(s["St20_TextFrame"].activeSelf);
+		s.Tap("St20_Input");
+		Stage20Answer(s, "CHOCOLATE\u3000\n");
+		Assert.Equal(s.Row(13), s.Label);
+		Assert.False(s["St20_Input"].collider.enabled);
+	}
 }
