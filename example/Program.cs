@@ -26,7 +26,8 @@ public static class Program
 			Console.WriteLine("  label: " + (title.UIFrame.activeSelf ? title.TextLabel.text : "(hidden)"));
 			Console.WriteLine("  picture: " + (title.Screen.activeSelf ? title.Picture.GetCurrentSpriteDef().name : "(hidden)")
 				+ ", gallery: " + (title.Collection.activeSelf ? "open" : "closed"));
-			Console.WriteLine("  page buttons: " + string.Join(", ", title.Btn.Where(b => b.renderer.enabled).Select(b => b.name)));
+			if (title.Screen.activeSelf)
+				Console.WriteLine("  page buttons: " + string.Join(", ", title.Btn.Where(b => b.renderer.enabled).Select(b => b.name)));
 		}
 		Console.WriteLine("level: " + Application.loadedLevelName);
 	}
