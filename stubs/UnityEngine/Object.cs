@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o is not null && !o.destroyed; }
 
 		public static void Destroy(Object obj, float t = 0f) { Player.ScheduleDestroy(obj, t); }
-
-		public override string ToString() { return name; }
 	}
 
 	public sealed class GameObject : Object

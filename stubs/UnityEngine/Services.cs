@@ -99,13 +99,11 @@ namespace UnityEngine
 		/// <summary>Host side: what the servers answer, by URL (empty when not given).</summary>
 		public static readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
 
-		public string url { get; }
 		public string text { get; }
 		public bool isDone { get { return true; } }
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			var fields = form.fields.ToDictionary(f => f.Key, f => f.Value);
 			Requests.Add((url, fields));
 			Debug.Log("WWW POST " + url + " " + string.Join("&", form.fields.Select(f => f.Key + "=" + f.Value)));
