@@ -180,6 +180,13 @@ public class StageScene
 		Player.Frames(2);
 	}
 
+	/// <summary>Taps the object and reads StageText's row on the label.</summary>
+	public void TapShows(string name, int row)
+	{
+		Tap(name);
+		Assert.Equal(Row(row), Label);
+	}
+
 	public void Slot(int k) { Tap("UseItem" + k); }
 
 	/// <summary>The tap button as the scene wires it: only while shown, it calls SerifuChange then TapBtnAction.</summary>

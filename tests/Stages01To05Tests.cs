@@ -87,8 +87,7 @@ public class Stages01To05Tests
 		s.Tap("St01_btnLeft");
 		Assert.Equal(0, s.Get<int>("move_cnt"));
 		Assert.True(start.activeSelf);
-		s.Tap("St01_LeafUp");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("St01_LeafUp", 8);
 	}
 
 	static StageScene Stage2()
@@ -142,11 +141,9 @@ public class Stages01To05Tests
 		Assert.True(s["btn_stair"].collider.enabled);
 		Assert.True(s["BottomToolbar"].activeSelf);
 		s.Tap("ChildRoom02_Shelf");
-		s.Tap("St02_Tenkey");
-		Assert.Equal(s.Row(17), s.Label);
+		s.TapShows("St02_Tenkey", 17);
 		foreach (var key in new[] { "Input02", "Input03", "Input03" }) s.Tap(key);
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(18), s.Label);
+		s.TapShows("btn_ok", 18);
 		Assert.True(s["TanaWhite01Up"].collider.enabled);
 		s.Tap("Item2");
 		Assert.Equal("st02_tenkey_colorpen", s.Inventory[0]);
@@ -154,8 +151,7 @@ public class Stages01To05Tests
 		Assert.Equal(s.Row(21), s.Label);
 		s.Close();
 		s.Slot(1);
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(20), s.Label);
+		s.TapShows("Lil_Stage", 20);
 		Assert.True(s.CM.Lil_sprt.gameObject.activeSelf);
 		s.Close();
 		Assert.True(s.Cleared);
@@ -181,22 +177,19 @@ public class Stages01To05Tests
 		foreach (var key in new[] { "Input01", "Input01", "Input01" }) s.Tap(key);
 		Assert.Equal("st02_tenkey_pink", keys[0].GetCurrentSpriteDef().name);
 		s.Tap("Input02");
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(19), s.Label);
+		s.TapShows("btn_ok", 19);
 		Assert.True(s["St02_Tenkey"].collider.enabled);
 		s.Close();
 		Assert.Equal(s.Row(21), s.Label);
 		Assert.Equal(0f, s["ChildRoom02_Shelf"].transform.position.y);
 		s.Close();
 
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(16), s.Label);
+		s.TapShows("Lil_Stage", 16);
 		s.Close();
 		Assert.False(s.Cleared);
 		foreach (var (who, row) in new[] { ("Lotte", 13), ("Peta", 14), ("Granny", 15) })
 		{
-			s.Tap(who + "_Stage");
-			Assert.Equal(s.Row(row), s.Label);
+			s.TapShows(who + "_Stage", row);
 			Assert.True(s[who].activeSelf);
 			s.Close();
 		}
@@ -214,10 +207,8 @@ public class Stages01To05Tests
 		s.Close();
 		s.Tap("ChildRoom02_Shelf");
 		s.Tap("TanaWhite02Up");
-		s.Tap("St03_GingerUp");
-		Assert.Equal(s.Row(4), s.Label);
-		s.Tap("Item2");
-		Assert.Equal(s.Row(10), s.Label);
+		s.TapShows("St03_GingerUp", 4);
+		s.TapShows("Item2", 10);
 		Assert.False(s["St03_GingerUp"].activeSelf);
 		s.Close();
 		s.Tap("ChildRoom01_Shelf");
@@ -225,8 +216,7 @@ public class Stages01To05Tests
 		s.Tap("Item3");
 		s.Close();
 		Assert.Equal(new[] { "st03_pretzelscookie", "st03_gingercookie_face", "st03_checkcookie", null }, s.Inventory);
-		s.Tap("St03_Input");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("St03_Input", 9);
 		for (int k = 1; k <= 3; k++)
 		{
 			s.Slot(k);
@@ -234,14 +224,12 @@ public class Stages01To05Tests
 			Assert.True(s.Get<tk2dSprite[]>("InputCookie")[k - 1].renderer.enabled);
 		}
 		Assert.Equal(new string[4], s.Inventory);
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("btn_ok", 8);
 		Assert.True(s["St03_Tana"].collider.enabled);
 		s.Tap("Item4");
 		s.Close();
 		s.Slot(1);
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("Peta_Stage", 6);
 		Assert.Equal(new string[4], s.Inventory);
 		s.Close();
 		Assert.True(s.Cleared);
@@ -264,8 +252,7 @@ public class Stages01To05Tests
 		s.Tap("Item2");
 		s.Close();
 		s.Tap("St03_Input");
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("btn_ok", 7);
 		s.Slot(2);
 		s.Tap("Input01");
 		Assert.False(s.Get<tk2dSprite[]>("InputCookie")[0].renderer.enabled);
@@ -276,13 +263,11 @@ public class Stages01To05Tests
 		Assert.False(s.Get<tk2dSprite[]>("Input")[0].collider.enabled);
 		s.Close();
 
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("Peta_Stage", 1);
 		s.Close();
 		foreach (var (who, row) in new[] { ("Lotte", 0), ("Granny", 2), ("Lil", 3) })
 		{
-			s.Tap(who + "_Stage");
-			Assert.Equal(s.Row(row), s.Label);
+			s.TapShows(who + "_Stage", row);
 			Assert.True(s[who].activeSelf);
 			s.Close();
 		}
@@ -333,8 +318,7 @@ public class Stages01To05Tests
 	{
 		var s = Stage4();
 		Stage4CandlesAndMatch(s);
-		s.Tap("st04_CakeUp");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("st04_CakeUp", 4);
 		s.Slot(1);
 		s.Tap("Cake");
 		Assert.True(s["CakeCandle"].activeSelf);
@@ -348,8 +332,7 @@ public class Stages01To05Tests
 		s.Close();
 		Assert.Equal("st04_cake", s.Inventory[0]);
 		s.Slot(1);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("Granny_Stage", 9);
 		Assert.Null(s.Inventory[0]);
 		s.Close();
 		Assert.True(s.Cleared);
@@ -359,12 +342,10 @@ public class Stages01To05Tests
 	public void Stage4WrongOrderAndGrannyBeforeTheCake()
 	{
 		var s = Stage4();
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("Granny_Stage", 2);
 		s.Close();
 		Stage4CandlesAndMatch(s);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(10), s.Label);
+		s.TapShows("Granny_Stage", 10);
 		s.Close();
 
 		s.Tap("st04_CakeUp");
@@ -404,14 +385,12 @@ public class Stages01To05Tests
 
 	static void Stage5CandyAndCode(StageScene s)
 	{
-		s.Tap("St05_CandyBottle");
-		Assert.Equal(s.Row(3), s.Label);
+		s.TapShows("St05_CandyBottle", 3);
 		s.Tap("Item1");
 		s.Tap("Item2");
 		Assert.Equal(new[] { null, "st05_candy_2", null, null }, s.Inventory);
 		s.Close();
-		s.Tap("St05_GomBottle");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St05_GomBottle", 4);
 		foreach (var (wheel, turns) in new[] { (1, 5), (2, 6), (3, 9) })
 			for (int i = 0; i < turns; i++) s.Tap("Input0" + wheel);
 		s.Tap("InputOk");
@@ -429,8 +408,7 @@ public class Stages01To05Tests
 		Assert.Equal(new[] { "st05_hairgom", null, null, null }, s.Inventory);
 		s.Close();
 		s.Slot(1);
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("Lotte_Stage", 6);
 		Assert.Equal(new string[4], s.Inventory);
 		s.Close();
 		Assert.True(s.Cleared);
@@ -440,20 +418,17 @@ public class Stages01To05Tests
 	public void Stage5WrongCodeWheelsAndTheOtherWayRound()
 	{
 		var s = Stage5();
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Lotte_Stage", 0);
 		s.Close();
 		foreach (var (who, row) in new[] { ("Peta", 1), ("Lil", 2) })
 		{
-			s.Tap(who + "_Stage");
-			Assert.Equal(s.Row(row), s.Label);
+			s.TapShows(who + "_Stage", row);
 			s.Close();
 		}
 		s.Tap("St05_GomBottle");
 		for (int i = 0; i < 10; i++) s.Tap("Input01");
 		Assert.Equal("n_0", s.Get<tk2dSprite[]>("Input_sprt")[0].GetCurrentSpriteDef().name);
-		s.Tap("InputOk");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("InputOk", 9);
 		s.Close();
 
 		Stage5CandyAndCode(s);

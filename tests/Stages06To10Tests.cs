@@ -44,15 +44,13 @@ public class Stages06To10Tests
 		Assert.False(bubble.collider.enabled);
 		Assert.True(bubble.color.a < 0.2f);
 
-		s.Tap("St06_BookShelfUp");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("St06_BookShelfUp", 5);
 		foreach (var book in new[] { "Book01", "Book02", "Book03", "Book04" }) s.Tap(book);
 		Assert.Equal(s.Row(6), s.Label);
 		Assert.Equal(200f, s["Book01"].transform.localPosition.x);
 		Assert.False(s["Book04"].collider.enabled);
 		s.Close();
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("Peta_Stage", 4);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -67,8 +65,7 @@ public class Stages06To10Tests
 		Assert.Equal(1f, bubble.color.a);
 		Assert.True(bubble.collider.enabled);
 
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("Peta_Stage", 1);
 		s.Close();
 		Assert.False(s.Cleared);
 		s.Tap("Book01");
@@ -80,8 +77,7 @@ public class Stages06To10Tests
 		s.Tap("Book03");
 		Assert.Equal(new[] { 3, 2, 1, 4 }, s.Get<int[]>("book_pos"));
 		Assert.True(s["Book01"].collider.enabled);
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("Peta_Stage", 1);
 	}
 
 	static StageScene Stage7()
@@ -118,8 +114,7 @@ public class Stages06To10Tests
 		s.Tap("St07_Jam");
 		Assert.Null(s.Inventory[0]);
 		Assert.True(s["St07_Input"].collider.enabled);
-		s.Tap("St07_Input");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("St07_Input", 6);
 		foreach (var key in Stage7Code) s.Tap("Key_Input" + key);
 		Assert.Equal(s.Row(7), s.Label);
 		Assert.Equal("st07_tenkey_ss2", s["St07_Input"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
@@ -143,8 +138,7 @@ public class Stages06To10Tests
 		Assert.Equal(new[] { "st07_memo", null, null, null }, s.Inventory);
 		s.Close();
 		s.Slot(1);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("Granny_Stage", 5);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -153,14 +147,12 @@ public class Stages06To10Tests
 	public void Stage7JamKeysAndMemoBranches()
 	{
 		var s = Stage7();
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("Granny_Stage", 2);
 		s.Close();
 		Assert.False(s.Cleared);
 		s.Tap("St07_Jam");
 		Assert.False(s["St07_Input"].collider.enabled);
-		s.Tap("ChildRoom01_Pudding");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("ChildRoom01_Pudding", 4);
 
 		var keys = s.Get<tk2dSprite[]>("Input_sprt");
 		s.Tap("Item1");
@@ -176,8 +168,7 @@ public class Stages06To10Tests
 		foreach (var key in Stage7Code) s.Tap("Key_Input" + key);
 		Assert.Equal(s.Row(6), s.Label);
 		Assert.False(s["Kitchen02_TanaDoor03"].collider.enabled);
-		s.Tap("Key_Input5");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("Key_Input5", 7);
 		s.Close();
 
 		s.Tap("Kitchen02_TanaDoor03");
@@ -253,13 +244,11 @@ public class Stages06To10Tests
 		Assert.True(s["St08_PieDummy"].renderer.enabled);
 		s.Close();
 		Assert.True(s["Item4"].activeSelf);
-		s.Tap("KamadoUp");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("KamadoUp", 6);
 		s.Tap("Item4");
 		s.Close();
 		s.Slot(1);
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("Lil_Stage", 7);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -268,8 +257,7 @@ public class Stages06To10Tests
 	public void Stage8WrongCushionsMirrorPieAndLil()
 	{
 		var s = Stage8();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(3), s.Label);
+		s.TapShows("Lil_Stage", 3);
 		s.Close();
 		Stage8Cushions(s, 1, 1, 2, 1, 2);
 		Assert.Equal(s.Row(4), s.Label);
@@ -294,8 +282,7 @@ public class Stages06To10Tests
 		s.Tap("Mince");
 		Assert.Equal(new[] { "st08_key", "st08_pie_mince", null, null }, s.Inventory);
 		s.Close();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("Lil_Stage", 8);
 	}
 
 	static StageScene Stage9()
@@ -324,8 +311,7 @@ public class Stages06To10Tests
 	public void Stage9DialLockAndCutterToTheClear()
 	{
 		var s = Stage9();
-		s.Tap("St09_Input");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("St09_Input", 7);
 		Assert.True(s.CM.Gretel_sprt.gameObject.activeSelf);
 		Stage9Dials(s, 2, 5);
 		Assert.Equal(s.Row(6), s.Label);
@@ -335,8 +321,7 @@ public class Stages06To10Tests
 		s.Tap("Item1");
 		s.Close();
 		s.Slot(1);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("Granny_Stage", 4);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -345,8 +330,7 @@ public class Stages06To10Tests
 	public void Stage9WrongCodeWrapsAndGrannyWithoutTheCutter()
 	{
 		var s = Stage9();
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("Granny_Stage", 2);
 		s.Close();
 		s.Tap("BookShelfUp");
 		Assert.NotEqual(0f, s["BookShelfUp"].transform.position.y);
@@ -387,8 +371,7 @@ public class Stages06To10Tests
 	static void Stage10Limbs(StageScene s, params string[] limbs)
 	{
 		s.Tap("KamadoUp");
-		s.Tap("St10_Tray");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St10_Tray", 4);
 		foreach (var limb in limbs) s.Tap("Ginger" + limb);
 	}
 
@@ -404,8 +387,7 @@ public class Stages06To10Tests
 		Assert.Equal("何かあるかな", s.Label);
 		Assert.Equal(0f, s["KamadoUp"].transform.position.y);
 		s.Close();
-		s.Tap("ChildRoom02_Pudding");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("ChildRoom02_Pudding", 5);
 		s.Tap("Item1");
 		s.Close();
 		s.Slot(1);
@@ -415,8 +397,7 @@ public class Stages06To10Tests
 		s.Tap("Item2");
 		s.Close();
 		s.Slot(1);
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("Lotte_Stage", 6);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -425,8 +406,7 @@ public class Stages06To10Tests
 	public void Stage10WrongLimbOrderKeyholeAndLotte()
 	{
 		var s = Stage10();
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Lotte_Stage", 0);
 		s.Close();
 		s.Tap("St10_KeyHole");
 		Assert.False(s["Kitchen02_TanaDoor02"].collider.enabled);

@@ -47,8 +47,7 @@ public class Stages11To15Tests
 		var s = Stage11();
 		s.Tap("Item1");
 		s.Close();
-		s.Tap("St11_Input");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St11_Input", 4);
 		Stage11Code(s, 7, 2, 8, 9);
 		Assert.Equal(s.Row(7), s.Label);
 		Assert.Equal(0f, s["BookShelfUp"].transform.position.y);
@@ -63,8 +62,7 @@ public class Stages11To15Tests
 		Assert.False(s["St11_Broom"].renderer.enabled);
 		s.Close();
 		s.Slot(1);
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("Peta_Stage", 9);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -73,19 +71,15 @@ public class Stages11To15Tests
 	public void Stage11WrongCodeDrawersAndTheOtherWayRound()
 	{
 		var s = Stage11();
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("Peta_Stage", 1);
 		s.Close();
-		s.Tap("St11_Broom");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("St11_Broom", 8);
 		s.Close();
-		s.Tap("St11_Memo");
-		Assert.Equal(s.Row(10), s.Label);
+		s.TapShows("St11_Memo", 10);
 		s.Tap("St11_Tana01");
 		Assert.True(s["St11_Tana01"].renderer.enabled && s["TanaUe"].collider.enabled);
 		s.Tap("ChildRoom02_Shelf");
-		s.Tap("St11_TanaNumber");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("St11_TanaNumber", 5);
 		s.Close();
 		Assert.Equal("マシュマロ色のタンスだわ", s.Label);
 		Assert.Equal(0f, s["ChildRoom02_Shelf"].transform.position.y);
@@ -141,8 +135,7 @@ public class Stages11To15Tests
 	/// <summary>Opens the match box and takes out a match, which the next swipes strike.</summary>
 	static void Stage12TakeAMatch(StageScene s)
 	{
-		s.Tap("Match");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("Match", 9);
 		s.Tap("MatchBox");
 		Assert.Equal("st12_match_1", s.Inventory[1]);
 		s.Slot(2);
@@ -164,11 +157,9 @@ public class Stages11To15Tests
 		Stage12Strike(s, -100, 100, 100);
 		Assert.Equal(new[] { "st12_match_fire", null, null, null }, s.Inventory);
 		s.Close();
-		s.Tap("St12_Candle");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("St12_Candle", 5);
 		s.Slot(1);
-		s.Tap("Candle");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("Candle", 8);
 		Assert.True(s["Melt"].renderer.enabled);
 		s.Tap("Item5");
 		s.Close();
@@ -178,8 +169,7 @@ public class Stages11To15Tests
 		s.Tap("Item3");
 		s.Close();
 		s.Slot(1);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("Granny_Stage", 7);
 		Assert.Equal(new string[4], s.Inventory);
 		s.Close();
 		Assert.True(s.Cleared);
@@ -189,11 +179,9 @@ public class Stages11To15Tests
 	public void Stage12WrongStrikeCandleLockAndGranny()
 	{
 		var s = Stage12();
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("Granny_Stage", 2);
 		s.Close();
-		s.Tap("St12_Memo");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St12_Memo", 4);
 		s.Tap("St12_Lock");
 		Assert.False(s["Kitchen02_TanaDoor02"].collider.enabled);
 		s.Tap("Item1");
@@ -275,16 +263,13 @@ public class Stages11To15Tests
 	/// <summary>The sweet to Peta, the window's fade, and the three spices picked up.</summary>
 	static void Stage13Spices(StageScene s)
 	{
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("Granny_Stage", 2);
 		s.Close();
 		Assert.Equal("st13_sweet", s.Inventory[0]);
 		s.Slot(1);
-		s.Tap("Peta_Stage");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("Peta_Stage", 4);
 		s.Close();
-		s.Tap("BathRoom_WindowLeft");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("BathRoom_WindowLeft", 9);
 		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(6.1f);
 		s.Close();
@@ -316,8 +301,7 @@ public class Stages11To15Tests
 		Stage13Soup(s, 1, 3, 2);
 		Assert.Equal(s.Row(14), s.Label);
 		Assert.Equal("st13_pot_pink", s["Soup"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
-		s.Tap("Granny2_Stage");
-		Assert.Equal(s.Row(15), s.Label);
+		s.TapShows("Granny2_Stage", 15);
 		s.TapBtn(4);
 		Assert.Equal(s.Row(19), s.Label);
 		s.Close();
@@ -333,8 +317,7 @@ public class Stages11To15Tests
 		Stage13Soup(s, 2, 1, 3);
 		Assert.Equal(s.Row(13), s.Label);
 		Assert.Equal("st13_pot_green", s["Soup"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
-		s.Tap("Granny2_Stage");
-		Assert.Equal(s.Row(21), s.Label);
+		s.TapShows("Granny2_Stage", 21);
 		s.TapBtn(3);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending1"));
@@ -354,28 +337,22 @@ public class Stages11To15Tests
 		var s = Stage13();
 		foreach (var (who, row) in new[] { ("Granny2", 7), ("Lil", 3), ("Peta", 1), ("Granny", 2) })
 		{
-			s.Tap(who + "_Stage");
-			Assert.Equal(s.Row(row), s.Label);
+			s.TapShows(who + "_Stage", row);
 			s.Close();
 		}
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("Granny_Stage", 8);
 		s.Close();
 		s.Slot(1);
 		s.Tap("Peta_Stage");
 		s.Close();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("Lil_Stage", 5);
 		s.Close();
-		s.Tap("St13_Pot");
-		Assert.Equal(s.Row(12), s.Label);
+		s.TapShows("St13_Pot", 12);
 		s.Tap("St13_Sewing");
 		Assert.NotEqual(0f, s["St13_Sewing"].transform.position.y);
 		s.Tap("Kitchen02_TanaDoor02");
-		s.Tap("St13_Sewing");
-		Assert.Equal(s.Row(10), s.Label);
-		s.Tap("St13_Pincushion");
-		Assert.Equal(s.Row(11), s.Label);
+		s.TapShows("St13_Sewing", 10);
+		s.TapShows("St13_Pincushion", 11);
 		s.Close();
 		Assert.Equal(s.Row(10), s.Label);
 		Assert.Equal(0f, s["St13_Sewing"].transform.position.y);
@@ -409,15 +386,12 @@ public class Stages11To15Tests
 		s.Close();
 		s.Tap("Item2");
 		s.Close();
-		s.Tap("St14_Box");
-		Assert.Equal(s.Row(5), s.Label);
-		s.Tap("St14_Input");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("St14_Box", 5);
+		s.TapShows("St14_Input", 6);
 		for (int i = 0; i < 4; i++) s.Tap("Input01");
 		s.Tap("Input03");
 		s.Tap("Input03");
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("btn_ok", 8);
 		Assert.Equal("st14_woodbox_open", s["St14_Box"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
 		s.Tap("Item3");
 		Assert.Equal(new[] { "st14_button", "st14_red_shoes", "st14_doll", null }, s.Inventory);
@@ -438,8 +412,7 @@ public class Stages11To15Tests
 		Assert.Equal(new[] { "st14_doll_2", null, null, null }, s.Inventory);
 		s.Close();
 		s.Slot(1);
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(10), s.Label);
+		s.TapShows("Lil_Stage", 10);
 		s.Close();
 		Assert.True(s.Cleared);
 	}
@@ -451,8 +424,7 @@ public class Stages11To15Tests
 		Stage14Doll(s);
 		s.Close();
 		s.Slot(3);
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(11), s.Label);
+		s.TapShows("Lil_Stage", 11);
 		s.TapBtn();
 		Assert.Equal(s.Row(12), s.Label);
 		Assert.False(s["Lil_Stage"].activeSelf);
@@ -475,16 +447,13 @@ public class Stages11To15Tests
 	public void Stage14WrongCodeBoxPictureAndLil()
 	{
 		var s = Stage14();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(3), s.Label);
+		s.TapShows("Lil_Stage", 3);
 		s.Close();
-		s.Tap("St14_Picture");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St14_Picture", 4);
 		s.Tap("St14_Box");
 		s.Tap("St14_Input");
 		s.Tap("Input02");
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("btn_ok", 7);
 		for (int i = 0; i < 9; i++) s.Tap("Input02");
 		s.Close();
 		Assert.Equal(s.Row(5), s.Label);
@@ -493,8 +462,7 @@ public class Stages11To15Tests
 		s.Close();
 		Stage14Doll(s);
 		s.Close();
-		s.Tap("St14_Box");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("St14_Box", 9);
 		s.Tap("DollUp");
 		Assert.False(s["Doll_Eye"].renderer.enabled);
 	}
@@ -548,30 +516,25 @@ public class Stages11To15Tests
 		s.Tap("St01_btnRight");
 		Assert.True(s["Forest01_Obj04"].activeSelf);
 		Assert.False(s["St15_Wood"].activeSelf || s["St01_btnLeft"].activeSelf);
-		s.Tap("St15_Hole");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("St15_Hole", 5);
 		s.Close();
 		s.Slot(2);
-		s.Tap("St15_Hole");
-		Assert.Equal(s.Row(25), s.Label);
+		s.TapShows("St15_Hole", 25);
 		s.Close();
 		Assert.Equal(s.Row(27), s.Label);
 		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		s.Tap("Sketchbook");
-		s.Tap("Sketchbook");
-		Assert.Equal(s.Row(26), s.Label);
+		s.TapShows("Sketchbook", 26);
 		s.Close();
 		Assert.Equal(s.Row(6), s.Label);
 		s.TapBtn();
 		Assert.Equal(s.Row(7), s.Label);
 		s.Close();
 		Assert.Equal(StageScene.Centre, s["Bg07"].transform.localPosition);
-		s.Tap("Kitchen02_Poster");
-		Assert.Equal(s.Row(28), s.Label);
+		s.TapShows("Kitchen02_Poster", 28);
 		Assert.True(s["Kitchen02_UnderGround"].activeSelf);
 		s.Close();
-		s.Tap("btn_under");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("btn_under", 9);
 		s.TapBtn(6);
 		Assert.Equal(s.Row(15), s.Label);
 		s.Close();
@@ -583,8 +546,7 @@ public class Stages11To15Tests
 	{
 		var s = Stage15();
 		Stage15Walk(s, ("Right", false), ("Right", false));
-		s.Tap("St01_btnRight");
-		Assert.Equal(s.Row(23), s.Label);
+		s.TapShows("St01_btnRight", 23);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending3"));
 		// A close during the ending's wait does not start it again.
@@ -606,11 +568,9 @@ public class Stages11To15Tests
 	public void Stage15ForestHintsAndTheRow29Turns()
 	{
 		var s = Stage15(false);
-		s.Tap("St01_btnLeft");
-		Assert.Equal(s.Row(24), s.Label);
+		s.TapShows("St01_btnLeft", 24);
 		s.Close();
-		s.Tap("St15_Wood");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St15_Wood", 4);
 		s.Tap("Kitchen02_Poster");
 		Assert.True(s["Kitchen02_Poster"].renderer.enabled);
 
@@ -619,8 +579,7 @@ public class Stages11To15Tests
 			s = Stage15();
 			s.Slot(1);
 			Stage15Walk(s, ("Left", true), ("Right", true));
-			s.Tap("St01_btn" + last);
-			Assert.Equal(s.Row(29), s.Label);
+			s.TapShows("St01_btn" + last, 29);
 		}
 	}
 }

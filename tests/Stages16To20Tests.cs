@@ -55,16 +55,14 @@ public class Stages16To20Tests
 		s.Tap("St16_Snake");
 		Assert.False(s["St16_Snake"].renderer.enabled);
 		Assert.True(s["St16_SnakeCage"].activeSelf);
-		s.Tap("St16_Input");
-		Assert.Equal(s.Row(4), s.Label);
+		s.TapShows("St16_Input", 4);
 		Stage16Dials(s, 3, 1, 2);
 		Assert.Equal(s.Row(6), s.Label);
 		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(2.1f);
 		Assert.Equal(s.Row(8), s.Label);
 		Assert.Equal(0f, s["UnderGround_Box"].transform.position.y);
-		s.Tap("St16_MagicCane");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("St16_MagicCane", 9);
 		Assert.Equal("chara_frame_hansel", s.CM.CharaNameFrameLeft_sprt.spriteName);
 		s.TapBtn();
 		Assert.Equal(s.Row(10), s.Label);
@@ -78,12 +76,10 @@ public class Stages16To20Tests
 		var s = Stage16();
 		foreach (var (who, row) in new[] { ("Lotte", 0), ("Peta", 1), ("Lil", 2) })
 		{
-			s.Tap(who + "_Stage");
-			Assert.Equal(s.Row(row), s.Label);
+			s.TapShows(who + "_Stage", row);
 			s.Close();
 		}
-		s.Tap("St16_Snake");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("St16_Snake", 7);
 		s.Close();
 		Assert.False(s["St16_Input"].collider.enabled);
 		s.Tap("Item2");
@@ -125,8 +121,7 @@ public class Stages16To20Tests
 	public void Stage17HandkerchiefAndSixDigitPadToTheClear()
 	{
 		var s = Stage17();
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Lotte_Stage", 0);
 		Assert.Equal("st07_handkerchief", s.Inventory[0]);
 		s.Close();
 		s.Slot(1);
@@ -137,8 +132,7 @@ public class Stages16To20Tests
 		Player.Run(3.1f);
 		Assert.Equal(s.Row(4), s.Label);
 		s.Close();
-		s.Tap("St17_Input");
-		Assert.Equal(s.Row(10), s.Label);
+		s.TapShows("St17_Input", 10);
 		Stage16Dials(s, 0, 5, 4, 1, 3, 2);
 		Assert.Equal(s.Row(11), s.Label);
 		Player.Run(2.1f);
@@ -158,15 +152,12 @@ public class Stages16To20Tests
 		Assert.True(s["Dirt"].renderer.enabled);
 		s.Tap("Lotte_Stage");
 		s.Close();
-		s.Tap("Lotte_Stage");
-		Assert.Equal(s.Row(3), s.Label);
+		s.TapShows("Lotte_Stage", 3);
 		Assert.Equal(new[] { "st07_handkerchief", null, null, null }, s.Inventory);
 		s.Close();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("Lil_Stage", 1);
 		s.Close();
-		s.Tap("St17_Magic");
-		Assert.Equal(s.Row(2), s.Label);
+		s.TapShows("St17_Magic", 2);
 
 		s["Light"].SetActive(true);
 		s.Tap("Light03");
@@ -223,8 +214,7 @@ public class Stages16To20Tests
 		Assert.Equal(s.Row(2), s.Label);
 		Assert.False(s["Purple"].renderer.enabled || s["Futa"].renderer.enabled);
 		Assert.Equal(new string[4], s.Inventory);
-		s.Tap("St18_Hat");
-		Assert.Equal(s.Row(3), s.Label);
+		s.TapShows("St18_Hat", 3);
 		s.TapBtn(3);
 		Assert.Equal(s.Row(6), s.Label);
 		s.Close();
@@ -248,16 +238,13 @@ public class Stages16To20Tests
 		Assert.False(s["St18_Hat"].collider.enabled);
 		s.Close();
 
-		s.Tap("St18_Barrel");
-		Assert.Equal(s.Row(1), s.Label);
-		s.Tap("St18_PurpleHint");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("St18_Barrel", 1);
+		s.TapShows("St18_PurpleHint", 8);
 		s.Close();
 		Assert.Equal(s.Row(1), s.Label);
 		Assert.Equal(0f, s["St18_Barrel"].transform.position.y);
 		s.Close();
-		s.Tap("Lil_Stage");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Lil_Stage", 0);
 	}
 
 	static StageScene Stage19()
@@ -290,22 +277,18 @@ public class Stages16To20Tests
 		s.Slot(1);
 		s.Tap("St19_Plant");
 		Assert.False(s["St19_Plant"].renderer.enabled);
-		s.Tap("St19_Box");
-		Assert.Equal(s.Row(9), s.Label);
+		s.TapShows("St19_Box", 9);
 		s.Tap("Item2");
 		Assert.False(s["St19_Bone"].renderer.enabled);
 		Assert.Equal("st19_memo", s.Inventory[0]);
 		s.Close();
-		s.Tap("St19_Input");
-		Assert.Equal(s.Row(6), s.Label);
+		s.TapShows("St19_Input", 6);
 		Stage16Dials(s, 4, 2, 3, 0, 1);
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("btn_ok", 8);
 		Assert.Equal("st19_chest_open", s["St19_BoxDummy"].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
 		s.Close();
 		s.Tap("St19_Chest");
-		s.Tap("Chest");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Chest", 0);
 		Assert.Equal(0f, s["St19_Ring"].transform.position.y);
 		s.TapBtn(3);
 		Assert.Equal(s.Row(3), s.Label);
@@ -317,22 +300,18 @@ public class Stages16To20Tests
 	public void Stage19WrongWordPlantWithoutKnifeAndBarrel()
 	{
 		var s = Stage19();
-		s.Tap("St19_Plant");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("St19_Plant", 5);
 		Assert.False(s["St19_Box"].collider.enabled);
 		s.Close();
-		s.Tap("St19_Barrel");
-		Assert.Equal(s.Row(15), s.Label);
+		s.TapShows("St19_Barrel", 15);
 		s.Tap("St19_Input");
 		Stage16Dials(s, 4, 2, 3, 1, 1);
 		Assert.Equal("a_h", s.Get<tk2dSprite[]>("Input_sprt")[3].GetCurrentSpriteDef().name);
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(7), s.Label);
+		s.TapShows("btn_ok", 7);
 		Assert.False(s["St19_Chest"].collider.enabled);
 		Stage16Dials(s, 0, 0, 0, 4);
 		Assert.Equal("a_c", s.Get<tk2dSprite[]>("Input_sprt")[3].GetCurrentSpriteDef().name);
-		s.Tap("btn_ok");
-		Assert.Equal(s.Row(8), s.Label);
+		s.TapShows("btn_ok", 8);
 	}
 
 	static StageScene Stage20()
@@ -367,8 +346,7 @@ public class Stages16To20Tests
 	public void Stage20BottleWitchAndChocolateToTheHappyEnd()
 	{
 		var s = Stage20();
-		s.Tap("St20_Input");
-		Assert.Equal(s.Row(1), s.Label);
+		s.TapShows("St20_Input", 1);
 		Assert.True(s["St20_TextFrame"].activeSelf);
 		Stage20Answer(s, "chocolate");
 		Assert.Equal(s.Row(13), s.Label);
@@ -379,8 +357,7 @@ public class Stages16To20Tests
 		s.Close();
 		Assert.Equal("st20_open_bottle", s.Inventory[0]);
 		s.Slot(1);
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(5), s.Label);
+		s.TapShows("Granny_Stage", 5);
 		s.TapBtn(2);
 		Assert.Equal(0f, s["KamadoUp"].transform.position.y);
 		s.TapBtn();
@@ -404,11 +381,9 @@ public class Stages16To20Tests
 	public void Stage20WrongWordsGrannyAndTheDoorBeforeTheEnd()
 	{
 		var s = Stage20();
-		s.Tap("Granny_Stage");
-		Assert.Equal(s.Row(0), s.Label);
+		s.TapShows("Granny_Stage", 0);
 		s.Close();
-		s.Tap("FrontDoor_Door");
-		Assert.Equal(s.Row(12), s.Label);
+		s.TapShows("FrontDoor_Door", 12);
 		s.Close();
 		s.Tap("St20_Input");
 		s.Get<UILabel>("AnswerText").text = "cHocolate";
