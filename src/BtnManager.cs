@@ -310,10 +310,6 @@ public class BtnManager : MonoBehaviour {
 						if(hit.transform.name == "HallDoor"){
 							GetOut();
 						}
-						//家へ帰るドア
-						if(hit.transform.name == "BtnIn"){
-							GetIn();
-						}
 						//四段目のギミック
 
 						if(hit.transform.name == "Kitchen02_TanaDoor01"){
@@ -440,10 +436,6 @@ public class BtnManager : MonoBehaviour {
 				//外へ通じるドア
 				if(hit.transform.name == "HallDoor"){
 					GetOut();
-				}
-				//家へ帰るドア
-				if(hit.transform.name == "BtnIn"){
-					GetIn();
 				}
 				//四段目のギミック
 				
@@ -938,7 +930,7 @@ public class BtnManager : MonoBehaviour {
 						FloorNum = 2;
 						PrevStageState = StageStat.Stage.GetStageState ();
 						StageStat.Stage.SetStageState (3);
-						StageNameSprite.SetSprite ("room_stairs");
+						StageNameSprite.SetSprite ("room_frontdoor");
 						StagetState = StageStat.Stage.GetStageState ();
 						StageMove (PrevStageState);
 				

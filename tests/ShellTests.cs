@@ -64,7 +64,11 @@ public class ShellTests
 		Walk("BtnIn", "Bg04", "room_frontdoor");
 		Assert.False(s.Arrows[0].gameObject.activeSelf || s.Arrows[1].gameObject.activeSelf);
 		Walk("btn_house_out", "Bg02", "room_forest");
-		Walk("btn_house_in", "Bg04", "room_stairs");
+		Walk("btn_house_in", "Bg04", "room_frontdoor");
+		Walk("BtnIn", "Bg05", "room_stairs");
+		Walk("btn_stair", "Bg10", "room_childroom");
+		Walk("BtnIn", "Bg05", "room_stairs");
+		Walk("BtnLeft", "Bg06", "room_kitchen");
 	}
 
 	[Fact]
