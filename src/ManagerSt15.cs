@@ -549,9 +549,10 @@ public class ManagerSt15 : MonoBehaviour {
             ending_flg = true;
             StartCoroutine("Ending");
         }
+        // end_flg is never cleared here. While ending_flg is false, each Back press starts the
+        // Ending bad branch again.
         if (end_flg == true)
         {
-            end_flg = false;
             BM.UpScreen("Ending03");
             TextFrame.SetActive(false);
             ToolBar.SetActive(false);

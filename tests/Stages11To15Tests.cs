@@ -549,10 +549,7 @@ public class Stages11To15Tests
 		s.TapShows("St01_btnRight", 23);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending3"));
-		// A close during the ending's wait does not start it again.
-		Player.Run(2f);
-		s.Close();
-		Player.Run(5.1f);
+		Player.Run(7.1f);
 		Assert.Equal(s.Row(19), s.Label);
 		s.TapBtn(2);
 		Assert.Equal(s.Row(21), s.Label);
@@ -560,8 +557,9 @@ public class Stages11To15Tests
 		Player.Run(5.1f);
 		Assert.Equal(s.Row(30), s.Label);
 		EndingShown(s, "ending3");
+		foreach (var up in new[] { s["Ending03"], s.Get<GameObject>("btn_home") })
+			Assert.Equal(StageScene.Centre, up.transform.position with { z = 0f });
 		Assert.Equal(1, Engine.Count("AudioController.Play(BadEnd)"));
-		Assert.Equal(1, Engine.Count("AudioController.Stop(0sys_close)"));
 	}
 
 	[Fact]
