@@ -170,10 +170,10 @@ public class HappyEnd : MonoBehaviour
 		}
 		if (TapCnt == 12) {
 			AudioController.Play("0sys_move_item");
-			// The button isn't disabled here, so tap 13 can arrive while this fade is still
-			// running.
+			MyException.Disable(TapBtnSprite);
 			StartCoroutine(GoAlpha0(PictureSprite, 1.0f, ()=>{
 				SerifuLabel.text = OpText.Data[TapCnt].Text;
+				MyException.Enable(TapBtnSprite);
 			}));
 		}
 		// Final step. The button is hidden and never comes back; Btn is activated only after the 6

@@ -9,10 +9,13 @@ public class EndingsTests
 	/// <summary>Waits until the button answers (shown, collider on), as a player would, then presses it.</summary>
 	static void Press(Component button, System.Action press)
 	{
-		for (int i = 0; i < 1000 && !(button.gameObject.activeInHierarchy && button.collider.enabled); i++) Player.Frame();
-		Assert.True(button.gameObject.activeInHierarchy && button.collider.enabled, button.name + " never answered");
+		for (int i = 0; i < 1000 && !Answers(button); i++) Player.Frame();
+		Assert.True(Answers(button), button.name + " never answered");
 		press();
 	}
+
+	/// <summary>Whether the button takes a tap now: shown, collider on.</summary>
+	static bool Answers(Component button) { return button.gameObject.activeInHierarchy && button.collider.enabled; }
 
 	static void Scene(string name)
 	{
@@ -97,6 +100,12 @@ public class EndingsTests
 			{
 				Assert.Equal(1, Engine.Count("AudioController.Stop(Ending01)"));
 				Assert.DoesNotContain("Ending02", AudioController.Playing);
+			}
+			if (step == 12)
+			{
+				// A tap during the last fade is not taken.
+				Player.Run(0.5f);
+				if (Answers(happy.TapBtnSprite)) happy.SerifuChange();
 			}
 			Player.Run(2.1f);
 			Assert.Equal(happy.OpText.Data[step].Text, happy.SerifuLabel.text);
