@@ -166,8 +166,7 @@ public class ManagerSt16 : MonoBehaviour {
 		}
 
 		if(GimmicName == "StickUp"){
-			// Either match flag counts, so the match only has to be selected. Note that the view
-			// disabled here is "st12_match", not "st04_match".
+			// Either match flag counts, so the match only has to be selected.
 			if(match_upflg == true || match_useflg == true){
 				AudioController.Play("fire");
 				IM.UseItemViewDisable("st04_match");

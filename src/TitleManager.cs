@@ -164,7 +164,6 @@ public class TitleManager : MonoBehaviour {
                 }
             }
         }
-
         else if (Input.GetMouseButtonDown(0))
         {
             var ray = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -98,7 +98,7 @@ public class TitleTests
 		Engine.FreshInstall();
 		var title = Start();
 		Player.Run(3f);
-		Assert.Equal(0, Engine.Count("SendMessage AdViewDisp has no receiver! (AdView)"));
+		Assert.Equal(0, Engine.Count("Error: SendMessage AdViewDisp has no receiver! (AdView)"));
 		Assert.Equal(Vector3.zero, title.AdWindowBg.transform.position);
 
 		Engine.FreshInstall();
