@@ -35,12 +35,6 @@ public static class MyException
 	}
 
 	//表示とコライダーを一緒に切り替える
-	public static void SetActive(UISprite sprite, bool on)
-	{
-		sprite.renderer.enabled = on;
-		sprite.collider.enabled = on;
-	}
-
 	public static void SetActive(tk2dSprite sprite, bool on)
 	{
 		sprite.renderer.enabled = on;
@@ -48,11 +42,6 @@ public static class MyException
 	}
 
 	//アルファだけを変える
-	public static void SetColor(UISprite sprite, float alpha)
-	{
-		sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, alpha);
-	}
-
 	public static void SetColor(tk2dSprite sprite, float alpha)
 	{
 		sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, alpha);

@@ -125,10 +125,6 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 	}
 
 	/// <summary>Position, scale and euler rotation; a parent's position and scale carry to its children.</summary>
