@@ -549,15 +549,20 @@ public class ManagerSt15 : MonoBehaviour {
             ending_flg = true;
             StartCoroutine("Ending");
         }
-        // end_flg is never cleared here. While ending_flg is false, each Back press starts the
-        // Ending bad branch again.
+        // end_flg is never cleared here, so each later close brings Ending03 back up. Ending's bad
+        // branch starts at the first close; the logo branch is started by the block above. No
+        // close is offered while the ending plays.
         if (end_flg == true)
         {
             BM.UpScreen("Ending03");
+            UpScreenCloseBtn.SetActive(false);
             TextFrame.SetActive(false);
             ToolBar.SetActive(false);
             ItemFrame.SetActive(false);
-            StartCoroutine("Ending");
+            if (ending_flg == false)
+            {
+                StartCoroutine("Ending");
+            }
         }
 
         if(back_flg == true)

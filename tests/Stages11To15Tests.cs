@@ -549,12 +549,16 @@ public class Stages11To15Tests
 		s.TapShows("St01_btnRight", 23);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending3"));
+		// No close is offered while the ending plays, so it starts once.
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(7.1f);
 		Assert.Equal(s.Row(19), s.Label);
 		s.TapBtn(2);
 		Assert.Equal(s.Row(21), s.Label);
 		s.Close();
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(5.1f);
+		Assert.Equal(1, Engine.Count("AudioController.Stop(0sys_close)"));
 		Assert.Equal(s.Row(30), s.Label);
 		EndingShown(s, "ending3");
 		foreach (var up in new[] { s["Ending03"], s.Get<GameObject>("btn_home") })
