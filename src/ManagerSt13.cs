@@ -401,6 +401,7 @@ public class ManagerSt13 : MonoBehaviour {
 		if(SerifuCnt == 29) {
 			ending_flg = true;
 			BM.UpScreen("Ending01");
+			UpScreenCloseBtn.SetActive(false);
 			TextFrame.SetActive(false);
 			AudioController.Stop("0sys_move_item");
 			StartCoroutine("Ending");
@@ -475,6 +476,7 @@ public class ManagerSt13 : MonoBehaviour {
 			ToolBar.SetActive( false );
 			BM.BackBtnOnMouseDown("TextUp");
 			BM.UpScreen( "Ending01" );
+			UpScreenCloseBtn.SetActive( false );
 			AudioController.Stop("0sys_move_item");
 			yield return new WaitForSeconds (4);
 			AudioController.Play( "BadEnd" );

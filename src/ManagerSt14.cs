@@ -439,6 +439,7 @@ public class ManagerSt14 : MonoBehaviour {
         {
             ending_flg = true;
             BM.UpScreen("Ending02");
+            UpScreenCloseBtn.SetActive(false);
             TextFrame.SetActive(false);
             AudioController.Stop("0sys_move_item");
             StartCoroutine("Ending");
@@ -542,6 +543,7 @@ public class ManagerSt14 : MonoBehaviour {
             ToolBar.SetActive(false);
             BM.BackBtnOnMouseDown("TextUp");
             BM.UpScreen("Ending02");
+            UpScreenCloseBtn.SetActive(false);
             AudioController.Stop("0sys_move_item");
             StartCoroutine(GoAlpha255(EndBack,1.5f));
             yield return new WaitForSeconds(4f);

@@ -321,11 +321,12 @@ public class Stages11To15Tests
 		s.TapBtn(3);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending1"));
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(7.1f);
 		Assert.Equal(s.Row(26), s.Label);
 		s.TapBtn(2);
 		s.Close();
-		Assert.False(s.Get<GameObject>("btn_home").activeSelf);
+		Assert.False(s.Get<GameObject>("btn_home").activeSelf || s.UpscreenCloseBtn.activeSelf);
 		Player.Run(5.1f);
 		Assert.Equal(s.Row(30), s.Label);
 		EndingShown(s, "ending1");
@@ -430,6 +431,7 @@ public class Stages11To15Tests
 		Assert.False(s["Lil_Stage"].activeSelf);
 		s.Close();
 		Assert.Equal("OK", PlayerPrefs.GetString("ending2"));
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(4.1f);
 		Assert.Equal(s.Row(14), s.Label);
 		s.TapBtn(3);
@@ -438,6 +440,7 @@ public class Stages11To15Tests
 		Assert.Equal(26, s.Text.fontSize);
 		Assert.Equal(s.Row(22), s.Label);
 		s.Close();
+		Assert.False(s.UpscreenCloseBtn.activeSelf);
 		Player.Run(5.1f);
 		Assert.Equal(s.Row(24), s.Label);
 		EndingShown(s, "ending2");
