@@ -399,6 +399,7 @@ public class ManagerSt12 : MonoBehaviour {
 					case TouchPhase.Began:
 					{
 						Start_Pos = t.position;
+						Direction_Pos = new Vector2(0, 0);
 					} break;
 					case TouchPhase.Moved:
 					{

@@ -197,7 +197,10 @@ public class Stages11To15Tests
 		Player.Run(1f);
 		Assert.InRange(s["Match_Miss"].GetComponent<tk2dSprite>().color.a, 0.4f, 0.6f);
 		Stage12TakeAMatch(s);
-		Stage12Strike(s, -100, 100, 100);
+		Stage12Strike(s, -100);
+		// A touch that does not move is no flick.
+		Player.Swipe(s["St12_Strike"], new Vector2(300f, 500f), new Vector2(300f, 500f));
+		Stage12Strike(s, 100, 100);
 		Assert.Equal("st12_match_fire", s.Inventory[0]);
 	}
 
