@@ -507,6 +507,7 @@ public class ManagerSt14 : MonoBehaviour {
             Box_sprt.SetSprite("st14_woodbox_open");
             StageTextProcessing(8);
             box_clear_flg = true;
+            input_up = false;
         }
         else
         {
