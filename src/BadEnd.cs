@@ -184,7 +184,7 @@ public class BadEnd : MonoBehaviour
 				float aTime = 0.0f;
 				while (aTime < sec) { 
 						aTime += Time.deltaTime / 2;
-						sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+						sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 						yield return 0;
 				}
 				if (cb != null)

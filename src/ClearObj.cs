@@ -104,9 +104,7 @@ public class ClearObj : MonoBehaviour {
 			// As with the other fades, it advances at half speed, so the fade lasts 2 × sec
 			// seconds.
 			aTime += Time.deltaTime/2;
-			// Alpha is sec minus the elapsed time, not a ratio. It goes from 1 down to 0 only when
-			// sec = 1; with sec = 2 it starts at 2.
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 			yield return 0;
 		}
 		if (cb != null) cb();

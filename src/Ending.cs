@@ -123,14 +123,14 @@ public class Ending : MonoBehaviour {
 	
 	/// <summary>
 	/// Time advances at half speed, so a fade lasts 2 × sec seconds: sec 1.0 takes about 2 s. Alpha
-	/// is sec minus elapsed, so with sec 3.0 it stays at or above 1 for the first 4 s.
+	/// falls from 1 to 0.
 	/// </summary>
 	public IEnumerator GoAlpha0(tk2dSprite sprite, float sec, System.Action cb)
 	{
 		var aTime = 0f;
 		while (aTime < sec) {
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 			yield return 0;
 		}
 		if (cb != null) {
@@ -158,14 +158,14 @@ public class Ending : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Dims RGB toward black and keeps alpha. Like GoAlpha0, each channel starts at sec.
+	/// Dims RGB from 1 toward black and keeps alpha, like GoAlpha0.
 	/// </summary>
 	public IEnumerator GoColor0(tk2dSprite sprite, float sec, System.Action cb)
 	{
 		var aTime = 0f;
 		while (aTime < sec) {
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sec - aTime, sec - aTime, sec - aTime, sprite.color.a);
+			sprite.color = new Color(1 - aTime / sec, 1 - aTime / sec, 1 - aTime / sec, sprite.color.a);
 			yield return 0;
 		}
 		if (cb != null) {

@@ -393,7 +393,7 @@ public class ManagerSt05 : MonoBehaviour
 		while (aTime < sec)
 		{
 			aTime += Time.deltaTime / 2f;
-			sprite.color = new Color( sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+			sprite.color = new Color( sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 			yield return 0;
 		}
 		if (cb != null) cb();

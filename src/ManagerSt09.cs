@@ -232,7 +232,7 @@ public class ManagerSt09 : MonoBehaviour {
 				while (aTime < sec)
 				{	
 						aTime += Time.deltaTime/2;
-						sprite.color = new Color(sprite.color.r,sprite.color.g,sprite.color.b, (sec-aTime));
+						sprite.color = new Color(sprite.color.r,sprite.color.g,sprite.color.b, (1-aTime/sec));
 						yield return 0;
 				}
 				if(cb != null)

@@ -406,9 +406,7 @@ public class ManagerSt10 : MonoBehaviour {
 			// Dividing deltaTime by 2 makes the fade take 2 * sec seconds. For example, sec = 1
 			// gives about 2 s.
 			aTime += Time.deltaTime / 2f;
-			// Alpha is sec - aTime, so it only reaches 0 when sec = 1. With a larger sec, alpha
-			// starts above 1.
-			sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, sec-aTime);
+			sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, 1-aTime/sec);
 			yield return 0;
 		}
 		if (cb != null) {

@@ -494,11 +494,10 @@ public class ManagerSt13 : MonoBehaviour {
 	public IEnumerator GoAlpha0( tk2dSprite sprite, float sec ) {
 		float aTime = 0;
 		while (aTime < sec) {
-			// Halving deltaTime doubles the duration. With sec 2, alpha goes from 2 down to 0 over
-			// about 4 seconds and is clamped visually at 1 at the start. A further wait of sec
-			// follows.
+			// Halving deltaTime doubles the duration. With sec 2, alpha goes from 1 down to 0 over
+			// about 4 seconds. A further wait of sec follows.
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, ((float)sec-aTime));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (1-aTime/sec));
 			yield return 0;
 		}
 		// The extra wait and close-button restore apply only outside the ending sequence.

@@ -346,9 +346,8 @@ public class ManagerSt16 : MonoBehaviour {
 
 			// Halving deltaTime doubles the fade time: sec=1 takes about 2 seconds.
 			aTime += Time.deltaTime/2;
-			// Alpha goes from sec down toward 0, which only starts at full opacity when sec is 1.
-			// The last frame can go slightly below 0.
-			sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+			// Alpha goes from 1 down toward 0. The last frame can go slightly below 0.
+			sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 
 			yield return 0;    
 		}

@@ -135,8 +135,7 @@ public class ResultManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Time runs at half speed, so a fade takes twice sec. Alpha is sec minus elapsed time, so it
-	/// only starts at 1 when sec is 1 (a sec of 1.2 starts at 1.2).
+	/// Time runs at half speed, so a fade takes twice sec. Alpha falls from 1 to 0.
 	/// </summary>
 	public IEnumerator GoAlpha0(tk2dSprite sprite, float sec, Action cb)
 	{
@@ -144,7 +143,7 @@ public class ResultManager : MonoBehaviour
 		while (aTime < sec)
 		{
 			aTime += Time.deltaTime /2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sec - aTime);
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1 - aTime / sec);
 			yield return 0;
 		}
 		if (cb != null) cb();
