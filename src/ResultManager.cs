@@ -88,14 +88,14 @@ public class ResultManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loops forever by restarting itself. One cycle waits t, fades out, waits 1.5t, fades in, then
-	/// waits t, for 3.5t in total (2.695 s when t is 0.77).
+	/// Loops forever by restarting itself. One cycle waits t, fades out, waits 2t (the fade's length),
+	/// fades in, then waits t, for 4t in total (3.08 s when t is 0.77).
 	/// </summary>
 	IEnumerator GoAlpha0255(int i)
 	{
 		yield return new WaitForSeconds(FadeTime[i]);
 		StartCoroutine(GoAlpha0(Efect[i], FadeTime[i], () => { }));
-		yield return new WaitForSeconds(FadeTime[i] * 1.5f);
+		yield return new WaitForSeconds(FadeTime[i] * 2f);
 		StartCoroutine(GoAlpha255(Efect[i], FadeTime[i], () => { }));		
 		yield return new WaitForSeconds(FadeTime[i]);
 		StartCoroutine(GoAlpha0255(i));
@@ -105,7 +105,7 @@ public class ResultManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(FadeTime[i]);
 		StartCoroutine(GoAlpha255(Efect[i], FadeTime[i], () => { }));
-		yield return new WaitForSeconds(FadeTime[i] *1.5f);
+		yield return new WaitForSeconds(FadeTime[i] *2f);
 		StartCoroutine(GoAlpha0(Efect[i], FadeTime[i], () => { }));
 		yield return new WaitForSeconds(FadeTime[i]);
 		StartCoroutine(GoAlpha2550( i));
