@@ -318,7 +318,7 @@ public class ManagerSt06 : MonoBehaviour
 			float Alpha = Mathf.Lerp(Bubble_sprt.color.a, 0f, mTime / 0.5f);
 			MyException.SetColor(Bubble_sprt, Alpha);
 			Bubble_sprt.collider.enabled = false;
-			if(Bubble_sprt.color.a == 0.05f)
+			if(Bubble_sprt.color.a <= 0.05f)
 			{
 				bubble_flg = true;
 			}
