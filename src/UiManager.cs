@@ -483,7 +483,7 @@ public class UiManager : MonoBehaviour {
 			Application.OpenURL("mailto:"+ email+ "?subject=" +subject);
 			break;
 		case "Close":
-			AudioController.Stop("閉じる音");
+			AudioController.Play("閉じる音");
 			ReviewPopUpObj.SetActive (false);
 			EscapeWall.SetActive (true);
 			AEW.escape_wall_on();
