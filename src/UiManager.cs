@@ -276,7 +276,7 @@ public class UiManager : MonoBehaviour {
 					break;
 				case "btn_line":
 					AudioController.Play("0sys_itemget");
-					string message = "『脱出ゲーム ヘンゼルとグレーテル～お菓子の家から脱出～！！→" + PlayerPrefs.GetString("lineurl","http://bit.ly/TGGN7a") ;
+					string message = "『脱出ゲーム ヘンゼルとグレーテル～お菓子の家から脱出～』おすすめのアプリ！！→" + PlayerPrefs.GetString("lineurl","http://bit.ly/TGGN7a") ;
 					string url = "http://line.me/R/msg/text/?"+WWW.EscapeURL(message);
 					Application.OpenURL(url);
 					break;
