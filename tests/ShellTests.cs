@@ -69,6 +69,10 @@ public class ShellTests
 		Walk("btn_stair", "Bg10", "room_childroom");
 		Walk("BtnIn", "Bg05", "room_stairs");
 		Walk("BtnLeft", "Bg06", "room_kitchen");
+		// A mouse click (a desktop or the editor) takes BtnManager's mouse branch.
+		Player.Click("BtnRight");
+		Player.Frames(2);
+		Assert.Equal(StageScene.Centre, At(s, "Bg05"));
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 // Stand-in for Unity 4's input, camera and physics picking (Input, Touch, TouchPhase, Camera,
-// Screen, Ray, RaycastHit, Physics). The host's finger (Player.Tap / Player.Swipe) is over one
-// object; a ray cast from where the finger is hits that object while it is active in the
-// hierarchy and its collider is enabled.
+// Screen, Ray, RaycastHit, Physics). The host's finger (Player.Tap / Player.Swipe) or mouse
+// (Player.Click) is over one object; a ray cast from where it is hits that object while it is
+// active in the hierarchy and its collider is enabled.
 using System.Linq;
 
 namespace UnityEngine
@@ -17,15 +17,16 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static Touch? touch;
+		internal static Vector2? click;
 
 		public static int touchCount { get { return touch == null ? 0 : 1; } }
 
 		public static Touch GetTouch(int index) { return touch.Value; }
 
-		public static Vector3 mousePosition { get { return touch == null ? Vector3.zero : (Vector3)touch.Value.position; } }
+		public static Vector3 mousePosition { get { return (Vector3)(touch?.position ?? click ?? default(Vector2)); } }
 
 		/// <summary>As on a phone, the first finger also reads as the mouse button in the frame it goes down.</summary>
-		public static bool GetMouseButtonDown(int button) { return button == 0 && touch?.phase == TouchPhase.Began; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && (touch?.phase == TouchPhase.Began || click != null); }
 	}
 
 	public static class Screen
@@ -80,7 +81,8 @@ namespace UnityEngine
 		{
 			hit = default(RaycastHit);
 			var target = Player.pointerTarget;
-			if (Input.touch == null || target == null || (Vector2)ray.screenPoint != Input.touch.Value.position) return false;
+			var at = Input.touch?.position ?? Input.click;
+			if (at == null || target == null || (Vector2)ray.screenPoint != at.Value) return false;
 			if (!target.activeInHierarchy || !target.collider.enabled) return false;
 			hit = new RaycastHit { transform = target.transform, collider = target.collider };
 			return true;

@@ -1,6 +1,7 @@
 // Stand-in for the host side of Unity's player: it stands a scene up, steps frames (lifecycle,
-// coroutines, Invoke, Destroy), feeds taps and swipes to Input, and records what the game asked
-// of the outside world (log lines, URLs, requests) where a test or the start can read them.
+// coroutines, Invoke, Destroy), feeds taps, swipes and mouse clicks to Input, and records what the
+// game asked of the outside world (log lines, URLs, requests) where a test or the start can read
+// them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +27,7 @@ namespace UnityEngine
 		internal static bool ended;
 		internal static readonly Queue<Touch> touches = new Queue<Touch>();
 		internal static GameObject pointerTarget;
+		static bool clicking;
 
 		/// <summary>Ends whatever ran before and opens an empty scene of that name with its main camera.</summary>
 		public static void NewScene(string levelName)
@@ -74,7 +76,7 @@ namespace UnityEngine
 		public static void Tap(GameObject target)
 		{
 			pointerTarget = target;
-			touches.Enqueue(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) });
+			if (!clicking) touches.Enqueue(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) });
 			Frame();
 		}
 
@@ -83,6 +85,13 @@ namespace UnityEngine
 			var target = objects.FirstOrDefault(o => o.name == name && !o.destroyed);
 			if (target == null) throw new ArgumentException("no object named " + name);
 			Tap(target);
+		}
+
+		/// <summary>The mouse, with no finger down, clicks the object (a desktop or the editor).</summary>
+		public static void Click(string name)
+		{
+			clicking = true;
+			Tap(name);
 		}
 
 		/// <summary>A finger goes down on the object at the first point, moves through the others and lifts at the last.</summary>
@@ -100,7 +109,9 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Input.touch = touches.Count > 0 ? touches.Dequeue() : (Touch?)null;
-			if (Input.touch == null) pointerTarget = null;
+			Input.click = clicking ? new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) : (Vector2?)null;
+			clicking = false;
+			if (Input.touch == null && Input.click == null) pointerTarget = null;
 			if (ended) return;
 			Time.deltaTime = frameStep;
 			Time.time += frameStep;
@@ -112,7 +123,7 @@ namespace UnityEngine
 				behaviour.started = true;
 				Call(behaviour, "Start");
 			}
-			if (Input.touch?.phase == TouchPhase.Began && Physics.Raycast(Camera.main.ScreenPointToRay(Input.touch.Value.position), out var hit, Mathf.Infinity))
+			if (Input.GetMouseButtonDown(0) && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var hit, Mathf.Infinity))
 			{
 				foreach (var behaviour in hit.transform.gameObject.components.OfType<MonoBehaviour>().ToList())
 					if (!ended && Running(behaviour)) Call(behaviour, "OnMouseDown");
