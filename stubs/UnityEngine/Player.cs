@@ -28,6 +28,8 @@ namespace UnityEngine
 		internal static readonly Queue<Touch> touches = new Queue<Touch>();
 		internal static GameObject pointerTarget;
 		static bool clicking;
+		/// <summary>Where a tap or click lands on the screen: its centre.</summary>
+		static Vector2 PointerAt { get { return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f); } }
 
 		/// <summary>Ends whatever ran before and opens an empty scene of that name with its main camera.</summary>
 		public static void NewScene(string levelName)
@@ -76,7 +78,7 @@ namespace UnityEngine
 		public static void Tap(GameObject target)
 		{
 			pointerTarget = target;
-			if (!clicking) touches.Enqueue(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) });
+			if (!clicking) touches.Enqueue(new Touch { phase = TouchPhase.Began, position = PointerAt });
 			Frame();
 		}
 
@@ -109,7 +111,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Input.touch = touches.Count > 0 ? touches.Dequeue() : (Touch?)null;
-			Input.click = clicking ? new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) : (Vector2?)null;
+			Input.click = clicking ? PointerAt : (Vector2?)null;
 			clicking = false;
 			if (Input.touch == null && Input.click == null) pointerTarget = null;
 			if (ended) return;
