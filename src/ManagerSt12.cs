@@ -480,7 +480,7 @@ public class ManagerSt12 : MonoBehaviour {
 			// Halving deltaTime makes the fade last twice sec. With sec 1, alpha runs from 1 to 0
 			// over about 2 seconds.
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, ((float)sec-aTime));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (sec-aTime));
 			yield return 0;
 		}
 		yield return 0;
@@ -490,7 +490,7 @@ public class ManagerSt12 : MonoBehaviour {
 		float aTime = 0;
 		while (aTime < sec) {
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, ((float)aTime/sec));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (aTime/sec));
 			yield return 0;
 		}
 		if(cb != null) {

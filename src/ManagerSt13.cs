@@ -514,7 +514,7 @@ public class ManagerSt13 : MonoBehaviour {
 			// The fade runs for twice sec. With sec 1.5, alpha goes from 0 to 1 over about 3
 			// seconds.
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, ((float)aTime/sec));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (aTime/sec));
 			yield return 0;
 		}
 		yield return 0;

@@ -252,7 +252,7 @@ public class TitleManager : MonoBehaviour {
     private void InstallCheck()
     {
         url = "http://score-server.example/hengure/actad.php?os=" + PlayerPrefs.GetInt("os") + "&version=" + PlayerPrefs.GetString("version");
-        ic = gameObject.AddComponent<InstallCheckPlugin>() as InstallCheckPlugin;
+        ic = gameObject.AddComponent<InstallCheckPlugin>();
     }
 
     public bool ableDisplay()
