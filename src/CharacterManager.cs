@@ -348,7 +348,7 @@ public class CharacterManager : MonoBehaviour {
 				break;
 
 			default:
-				UnityEngine.Debug.Log("NoSprite:" + SpriteName);
+				Debug.Log("NoSprite:" + SpriteName);
 				break;
 		}
 	}
@@ -633,7 +633,7 @@ public class CharacterManager : MonoBehaviour {
 				StageTextProcessing(56);
 				break;
 			default:
-				UnityEngine.Debug.Log("NoSprite:" + Name);
+				Debug.Log("NoSprite:" + Name);
 				break;
 		}
 	}
