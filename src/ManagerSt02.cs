@@ -260,10 +260,10 @@ public class ManagerSt02 : MonoBehaviour {
     private void St02_CharaDown() {
         // 96/255 is about 0.376, dimming the chapter characters to roughly 38% brightness while
         // the UI portraits are shown.
-        float drakRed = 96.0f / 255.0f;
+        float darkGray = 96.0f / 255.0f;
         for (int a = 0; a < St02_Chara.Length; a++) {
-            St02_Chara[a].color = new Color(drakRed, drakRed, drakRed, 1);
-            St02_CharaFace[a].color = new Color(drakRed, drakRed, drakRed, 1);
+            St02_Chara[a].color = new Color(darkGray, darkGray, darkGray, 1);
+            St02_CharaFace[a].color = new Color(darkGray, darkGray, darkGray, 1);
         }
         Hansel.gameObject.SetActive(true);
         Gretel.gameObject.SetActive(true);
